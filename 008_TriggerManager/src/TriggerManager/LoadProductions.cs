@@ -1,0 +1,71 @@
+using System;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace TriggerManager
+{
+	/// <summary>
+	/// Shows a progress window while AddProductionsNode runs on the form's thread, and keeps the
+	/// form disabled until the call completes.
+	/// </summary>
+	class LoadProductions
+	{
+		ObjectTree	_ObjectTree;
+
+		public LoadProductions(ObjectTree tObjectTree)
+		{
+			_ObjectTree	= tObjectTree;
+		}
+
+		#region Thread Procedure
+		public void ThreadProc()
+		{
+			// BeginInvoke needs the form's window handle.
+			while (!_ObjectTree.IsHandleCreated)
+			{
+				Thread.Sleep(1);
+			}
+
+			_ObjectTree.Enabled=false;
+			_ObjectTree.SuspendLayout();
+
+			Progress ProgressForm = new Progress();
+			ProgressForm.CreateControl();
+			ProgressForm.Show();
+			ProgressForm.Activate();
+
+			IAsyncResult RetVal = _ObjectTree.BeginInvoke(_ObjectTree.CallAddProductionsNode);
+
+			// Moves the bar up and down between 1 and 100 until the invoked call finishes.
+			int pos=1, step=1;
+                
+			while (!RetVal.IsCompleted)
+			{
+				Application.DoEvents();
+
+				ProgressForm.progressBar.Value=pos;
+
+				pos = pos + step;
+            
+				if (pos == 0)
+				{
+					step=1;
+					pos=1;
+				}
+				else if (pos == 100)
+				{
+					step = -1;
+				}
+
+				Thread.Sleep(10);
+			}
+			ProgressForm.Hide();
+			ProgressForm.Dispose();
+
+			_ObjectTree.Enabled=true;
+			_ObjectTree.ResumeLayout(true);
+            _ObjectTree.Activate();
+		}
+		#endregion
+	}
+}
