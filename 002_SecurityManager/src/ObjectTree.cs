@@ -1,4 +1,4 @@
-using Microsoft.Data.Odbc;
+using System.Data.Odbc;
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -18,7 +18,7 @@ namespace SecurityManager
 	{
 		private System.Windows.Forms.TreeView treeView1;
 		private System.Windows.Forms.Splitter splitter1;
-		private Microsoft.Data.Odbc.OdbcConnection _Odbc;
+		private System.Data.Odbc.OdbcConnection _Odbc;
 		private FileSystemImageList _fileSystemImageList;
 		private System.Windows.Forms.ListView listView1;
 		private System.Windows.Forms.ContextMenu contextMenu1;
@@ -27,8 +27,8 @@ namespace SecurityManager
 		private System.Windows.Forms.ImageList imageList2;
 		private System.Windows.Forms.ImageList imageList3;
 		private System.ComponentModel.IContainer components;
-		private Microsoft.Data.Odbc.OdbcDataAdapter _Adapter;
-		private Microsoft.Data.Odbc.OdbcCommand _Command;
+		private System.Data.Odbc.OdbcDataAdapter _Adapter;
+		private System.Data.Odbc.OdbcCommand _Command;
 		private System.Windows.Forms.MainMenu mainMenu1;
 		private System.Windows.Forms.MenuItem menuOptions;
 		private System.Windows.Forms.MenuItem menuPromotion;
@@ -104,11 +104,11 @@ namespace SecurityManager
 
 			// This one connection is opened once and shared by every query in this form and passed
 			// to the properties and promotion dialogs.
-			_Odbc = new Microsoft.Data.Odbc.OdbcConnection(sConnectionString);
+			_Odbc = new System.Data.Odbc.OdbcConnection(sConnectionString);
             _Odbc.Open();
 
-			_Adapter = new Microsoft.Data.Odbc.OdbcDataAdapter();
-			_Command = new Microsoft.Data.Odbc.OdbcCommand();
+			_Adapter = new System.Data.Odbc.OdbcDataAdapter();
+			_Command = new System.Data.Odbc.OdbcCommand();
 			_Command.Connection = _Odbc;
 
 			listView1.SmallImageList = _fileSystemImageList.SmallImageList;

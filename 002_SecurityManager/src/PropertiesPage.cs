@@ -7,7 +7,7 @@ namespace SecurityManager
 	using System.Windows.Forms;
 	using System.Data;
     using TigerNet;
-	using Microsoft.Data.Odbc;
+	using System.Data.Odbc;
 
 	public class PropertiesPage : System.Windows.Forms.Form
 	{

@@ -1,7 +1,7 @@
 using System.Data;
 using System.Data.SqlClient;
 using System.Data.OleDb;
-using Microsoft.Data.Odbc;
+using System.Data.Odbc;
 
 namespace CSSvrMgr
 {

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using System.Data;
 using System.Data.SqlClient;
 using System.Data.OleDb;
-using Microsoft.Data.Odbc;
+using System.Data.Odbc;
 
 namespace CSSvrMgr
 {
@@ -225,10 +225,10 @@ namespace CSSvrMgr
 						textBoxColumn.HeaderText = colText;
 						textBoxColumn.Width = colWidth;
 						dstLog.GridColumnStyles.Add(textBoxColumn);
-						dataGridLog.TableStyles.Add(dstLog);
 						break;
 				}
 			}
+			dataGridLog.TableStyles.Add(dstLog);
 			foreach (DataRow drow in dsLog.Tables[0].Rows)
 			{
 				DataRow dNewRow = dtLog.NewRow();

@@ -1,6 +1,6 @@
 namespace TriggerManager
 {
-    using Microsoft.Data.Odbc;
+    using System.Data.Odbc;
     using System;
     using System.ComponentModel;
     using System.Data;

@@ -8,7 +8,7 @@ using System.ComponentModel;
 using System.Threading;
 using System.Windows.Forms;
 using System.Data;
-using Microsoft.Data.Odbc;
+using System.Data.Odbc;
 
 namespace TriggerManager
 {

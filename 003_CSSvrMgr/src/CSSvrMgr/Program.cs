@@ -1,0 +1,33 @@
+using System;
+using System.ServiceProcess;
+using System.Windows.Forms;
+
+namespace CSSvrMgr
+{
+	/// <summary>
+	/// No argument opens the server log; "start SERVICE" and "stop SERVICE MINUTES" open the
+	/// start and stop dialogs for that service.
+	/// </summary>
+	public class Program
+	{
+		[STAThread]
+		static void Main(string[] args)
+		{
+			if (args.Length >= 2 && args[0] == "start")
+			{
+				StartService form = new StartService();
+				form.ServiceController = new ServiceController(args[1]);
+				Application.Run(form);
+			}
+			else if (args.Length >= 3 && args[0] == "stop")
+			{
+				StopService form = new StopService();
+				form.ServiceController = new ServiceController(args[1]);
+				form.ShutdownDelay = Convert.ToDecimal(args[2]);
+				Application.Run(form);
+			}
+			else
+				Application.Run(new Log());
+		}
+	}
+}

@@ -1,0 +1,94 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.ServiceProcess;
+using System.Windows.Forms;
+using CSSvrMgr;
+using Xunit;
+
+namespace Suite.Tests
+{
+	public class CSSvrMgrTests
+	{
+		const string User = "11111111-1111-1111-1111-111111111111";
+		const string Prod = "22222222-2222-2222-2222-222222222222";
+		const string Doc = "33333333-3333-3333-3333-333333333333";
+		const string Unknown = "44444444-4444-4444-4444-444444444444";
+
+		static T Field<T>(object form, string name)
+		{
+			return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+		}
+
+		[Fact]
+		public void LogShowsNamesVersionsAndDisplayDates()
+		{
+			Suite.Db(new object[] { "INSERT INTO users VALUES (?, 'Ann Smith', '0')", User },
+				new object[] { "INSERT INTO Productions VALUES (?, 'Cars', 0)", Prod },
+				new object[] { "INSERT INTO Documents VALUES (?, 'wheel.dwg')", Doc },
+				new object[] { "INSERT INTO LogHistory VALUES (1, 'Promote', 1, ?, 3, 0, ?, 2, ?, 'PC1', '20261214013000', 0)", Prod, Doc, User },
+				new object[] { "INSERT INTO LogHistory VALUES (2, 'Add', NULL, ?, 1, NULL, ?, 4, ?, 'PC2', '20261214020000', 5)", Doc, Unknown, "nobody" },
+				new object[] { "INSERT INTO LogHistory VALUES (3, 'Add', 1, ?, 1, 0, ?, 1, ?, 'PC2', 'soon', 0)", Unknown, "short", User });
+			using (Log log = new Log())
+			{
+				DataTable table = (DataTable)Field<DataGrid>(log, "dataGridLog").DataSource;
+				Assert.Equal(new[] { "LogID", "Action", "ObjectID", "ChildID", "User", "TimeCreated", "ErrorCode" },
+					table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+				Assert.Equal("Cars- v 3", table.Rows[0]["ObjectID"]);
+				Assert.Equal("wheel.dwg- v 2", table.Rows[0]["ChildID"]);
+				Assert.Equal("Ann Smith", table.Rows[0]["User"]);
+				Assert.Equal(new DateTime(2026, 12, 14, 1, 30, 0, DateTimeKind.Utc).ToLocalTime().ToString(), table.Rows[0]["TimeCreated"]);
+				Assert.Equal(Doc, table.Rows[1]["ObjectID"]);
+				Assert.Equal(Unknown, table.Rows[1]["ChildID"]);
+				Assert.Equal("<None>", table.Rows[1]["User"]);
+				Assert.Equal("<None>", table.Rows[2]["ObjectID"]);
+				Assert.Equal("<None>", table.Rows[2]["ChildID"]);
+				Assert.Equal("soon", table.Rows[2]["TimeCreated"]);
+			}
+		}
+
+		[Fact]
+		public void LogOpensOnAnEmptyHistory()
+		{
+			Suite.Db();
+			using (Log log = new Log())
+				Assert.Equal(0, ((DataTable)Field<DataGrid>(log, "dataGridLog").DataSource).Rows.Count);
+		}
+
+		[Fact]
+		public void StartDialogReportsAServiceItCannotStart()
+		{
+			using (StartService form = new StartService())
+			{
+				form.ServiceController = new ServiceController("pelleVio");
+				Assert.Equal("The server could not be started.  It may not be installed correctly.", Field<Label>(form, "labelServerStartupPleaseWait").Text);
+			}
+		}
+
+		[Fact]
+		public void StopDialogCountsDownAndHidesWhenTheServiceCannotBeReached()
+		{
+			using (StopService form = new StopService())
+			{
+				form.ServiceController = new ServiceController("pelleVio");
+				form.ShutdownDelay = 1.5m;
+				Assert.Equal(1100, Field<ProgressBar>(form, "progressBar1").Maximum);
+				form.Show();
+				Suite.Pump(600);
+				Assert.False(form.Visible);
+			}
+		}
+
+		[Fact]
+		public void PropertiesComeFromTheStoreAndFallBackToTheDefault()
+		{
+			string store = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+			File.WriteAllText(store, "<Properties><Secure><Users><Allowed>25</Allowed></Users></Secure><Name>x</Name></Properties>");
+			Assert.Equal("x", EVOpropertyManager.GetProperty(store, "Name", "d", false));
+			Assert.Equal("d", EVOpropertyManager.GetProperty(store, "Missing/Name", "d", false));
+			Assert.Equal("d", EVOpropertyManager.GetProperty(store, "Secure/Users/Allowed", "d", true));
+		}
+	}
+}
