@@ -27,7 +27,9 @@ namespace SecurityManager
 			//Disable the form the thread is associated with
 			//so the user cannot close it before the thread
 			//completes
-			_ObjectTree.Enabled = false;
+			// The form may still be creating its handle, so it is disabled on its own thread once that
+			// is done; a form disabled meanwhile stays disabled to the mouse under Mono.
+			_ObjectTree.EndInvoke(_ObjectTree.BeginInvoke(new MethodInvoker(delegate { _ObjectTree.Enabled = false; })));
 			_ObjectTree.SuspendLayout();
 
 			Progress progDialog = new Progress();

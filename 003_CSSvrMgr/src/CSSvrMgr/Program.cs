@@ -27,7 +27,15 @@ namespace CSSvrMgr
 				Application.Run(form);
 			}
 			else
-				Application.Run(new Log());
+			{
+				Log log = new Log();
+				// Mono's DataGrid fails when it takes the focus while empty, so then the first
+				// focus goes to the buttons.
+				foreach (Control control in log.Controls)
+					if (control is DataGrid && ((System.Data.DataTable)((DataGrid)control).DataSource).Rows.Count == 0)
+						control.TabStop = false;
+				Application.Run(log);
+			}
 		}
 	}
 }

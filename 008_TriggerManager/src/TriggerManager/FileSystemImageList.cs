@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Collections;
 using System.Windows.Forms;
+using TriggerManager2;
 
 namespace TriggerManager {
     /// <summary>

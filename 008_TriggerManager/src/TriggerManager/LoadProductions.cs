@@ -26,7 +26,9 @@ namespace TriggerManager
 				Thread.Sleep(1);
 			}
 
-			_ObjectTree.Enabled=false;
+			// The form may still be creating its handle, so it is disabled on its own thread once that
+			// is done; a form disabled meanwhile stays disabled to the mouse under Mono.
+			_ObjectTree.EndInvoke(_ObjectTree.BeginInvoke(new MethodInvoker(delegate { _ObjectTree.Enabled = false; })));
 			_ObjectTree.SuspendLayout();
 
 			Progress ProgressForm = new Progress();

@@ -9,6 +9,7 @@ namespace TriggerManager2
     using System.Runtime.InteropServices;
     using System.Threading;
     using System.Windows.Forms;
+    using TriggerManager;
 
     public class ObjectTree : Form
     {
@@ -633,7 +634,9 @@ namespace TriggerManager2
  			// marshalling anything.
  			while( _ObjectTree.IsHandleCreated == false ) { System.Threading.Thread.Sleep( 1 ); }
 
-			_ObjectTree.Enabled = false;
+			// The form may still be creating its handle, so it is disabled on its own thread once that
+			// is done; a form disabled meanwhile stays disabled to the mouse under Mono.
+			_ObjectTree.EndInvoke(_ObjectTree.BeginInvoke(new MethodInvoker(delegate { _ObjectTree.Enabled = false; })));
 			_ObjectTree.SuspendLayout();
 			Progress p = new Progress();
 			p.CreateControl();

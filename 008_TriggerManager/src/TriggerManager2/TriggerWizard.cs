@@ -125,7 +125,7 @@ namespace TriggerManager2
 			System.Reflection.Module[] modules = asm.GetModules();
 			string modulename = modules[0].FullyQualifiedName;
 
-			int sep = modulename.LastIndexOf("\\");
+			int sep = modulename.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 			string path = modulename.Substring(0, sep);
 			evoMailLoc = path + "\\ionemail.exe ";
 
@@ -1583,9 +1583,7 @@ namespace TriggerManager2
 			System.Reflection.Module[] modules = asm.GetModules();
 			string modulename = modules[0].FullyQualifiedName;
 
-			int sep = modulename.LastIndexOf("\\");
-			// Assumes the module path contains a backslash; LastIndexOf returning -1 would make
-			// Substring throw.
+			int sep = modulename.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 			string path = modulename.Substring(0, sep);
 			evoMailLoc = path + "\\ionemail.exe ";
 

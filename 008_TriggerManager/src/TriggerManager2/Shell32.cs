@@ -1,0 +1,34 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace TriggerManager2
+{
+	/// <summary>
+	/// The shell's file information call, which FileSystemImageList asks for folder and file icons.
+	/// </summary>
+	public class Shell32
+	{
+		public const uint SHGFI_ICON = 0x100;
+		public const uint SHGFI_LARGEICON = 0x0;
+		public const uint SHGFI_SMALLICON = 0x1;
+		public const uint SHGFI_OPENICON = 0x2;
+		public const uint SHGFI_USEFILEATTRIBUTES = 0x10;
+		public const uint FILE_ATTRIBUTE_DIRECTORY = 0x10;
+		public const uint FILE_ATTRIBUTE_NORMAL = 0x80;
+
+		[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+		public struct SHFILEINFO
+		{
+			public IntPtr hIcon;
+			public int iIcon;
+			public uint dwAttributes;
+			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+			public string szDisplayName;
+			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 80)]
+			public string szTypeName;
+		}
+
+		[DllImport("shell32.dll", CharSet = CharSet.Ansi)]
+		public static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbFileInfo, uint uFlags);
+	}
+}
