@@ -54,7 +54,7 @@ namespace Gui.Wizard {
 				ShowPage( Pages[0] );
 		}
 
-		private void ShowPage( WizardPage newPage ) {
+		internal void ShowPage( WizardPage newPage ) {
 			foreach( WizardPage p in Pages )
 				p.Visible = ( p == newPage );
 			page = newPage;

@@ -21,7 +21,17 @@ namespace Gui.Wizard {
 	/// One page of a Wizard. On a finish page the wizard's Next button reads Finish.
 	/// </summary>
 	public class WizardPage : Panel {
-		public bool IsFinishPage;
+		private bool isFinishPage;
+
+		public bool IsFinishPage {
+			get { return isFinishPage; }
+			set {
+				isFinishPage = value;
+				Wizard wizard = Parent as Wizard;
+				if( wizard != null && wizard.Page == this )
+					wizard.ShowPage( this );
+			}
+		}
 
 		public event PageEventHandler CloseFromNext;
 		public event PageEventHandler CloseFromBack;
