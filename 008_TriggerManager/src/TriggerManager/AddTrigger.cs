@@ -536,7 +536,7 @@ namespace TriggerManager
             // The event ID is looked up by its display name. This assumes an event was selected,
             // because SelectedItem is dereferenced above.
             string sEventId = _EventData.GetEventID(sEventType);
-            string sTriggerName = _ObjectTree.GetLastNumberedTrigger(sEventId, sEventsXmlFile);
+            string sTriggerName = _ObjectTree.GetLastNumberedTrigger(sEventId, sEventsXmlFile).ToString();
 
             Close();
         }

@@ -20,8 +20,9 @@ namespace TriggerManager
 		private System.Windows.Forms.TextBox textAction;
 		private System.Windows.Forms.Label labelActionParameters;
 		private System.Windows.Forms.Label labelAction;
-		private string                       _sEventType;
-		private string                       _sEventName;
+		protected string                     _sEventType;
+		protected string                     _sEventName;
+		protected string                     _sMatchSubtype = "1";
 		private OdbcConnection               _Odbc;
 		private OdbcDataAdapter              _Adapter;
 		private OdbcCommand                  _Command;
@@ -233,7 +234,7 @@ namespace TriggerManager
 			{
 				string sNumberedTrigger = "Trigger" + nTriggerNumber;
 
-				_ObjectTree.WriteNewTrigger(_sEventType, _sEventName, "1", 
+				_ObjectTree.WriteNewTrigger(_sEventType, _sEventName, _sMatchSubtype, 
 						checkBoxApplyToAll.Checked,
 						_sObjectID, textAction.Text, textActionParameters.Text,
 						sPath, sNumberedTrigger);
@@ -242,7 +243,7 @@ namespace TriggerManager
 			}
 			else
 			{
-				_ObjectTree.WriteNewTrigger(_sEventType, _sEventName, "1",
+				_ObjectTree.WriteNewTrigger(_sEventType, _sEventName, _sMatchSubtype,
 						checkBoxApplyToAll.Checked,
 						_sObjectID, textAction.Text, textActionParameters.Text,
 						sPath, _sNumberedTrigger);

@@ -303,7 +303,7 @@ namespace TriggerManager
 					string FileName = (string) dr["Name"];
 					ListViewItem lvItem = new ListViewItem(FileName);
 					lvItem.Tag = (string) dr["ID"];
-					lvItem.ImageIndex = _fileSystemImageList.FileIconIndex(FileName);
+					lvItem.ImageIndex = _fileSystemImageList.get_FileIconIndex(FileName);
 
 					sList.Add(lvItem.Text,lvItem);
 				}
@@ -620,8 +620,7 @@ namespace TriggerManager
 
 		private void menuMainViewTriggers_Click(object sender, System.EventArgs e)
 		{
-			ViewTriggers vt = new ViewTriggers(this, _EventData);
-			vt.Initialize();
+			TriggerManager2.ViewTriggers vt = new TriggerManager2.ViewTriggers();
 			vt.ShowDialog();
 		}
 
