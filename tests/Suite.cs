@@ -175,7 +175,7 @@ namespace Suite.Tests
 		}
 
 		/// <summary>Runs act on the window titled title once a modal loop shows it.</summary>
-		public static void OnDialog(string title, Action<Form> act)
+		public static Timer OnDialog(string title, Action<Form> act)
 		{
 			Timer timer = new Timer();
 			timer.Interval = 100;
@@ -198,6 +198,7 @@ namespace Suite.Tests
 					}
 			};
 			timer.Start();
+			return timer;
 		}
 
 		/// <summary>Pumps messages until done, for 20 s at the most.</summary>

@@ -122,7 +122,8 @@ namespace SecurityManager
 			treeView1.SelectedImageIndex = 1;
 
 			//create the delegate used to call the commands & production node functions
-			CallAddProductionsNode = new AddProductionsNodeDelegate(AddProductionsNode);
+			CallAddProductionsNode = new AddProductionsNodeDelegate(AddCommandsNode);
+			CallAddProductionsNode += new AddProductionsNodeDelegate(AddProductionsNode);
 			
 
 			//start up a loader thread that will load our production structure
@@ -759,6 +760,9 @@ namespace SecurityManager
 			
 			// True only for the "\" node.
 			propPage.RootFolder = (_SelectedNode == _ProductionsNode);
+			propPage.CommandRoot = (_SelectedNode == _CommandsNode);
+			propPage.Command = IsChildNode(_CommandsNode, _SelectedNode);
+			propPage.ShowSession = _bShowSession;
 			propPage.Context = CurrentNode;
 			propPage.ContextPath = ContextPath;
 			

@@ -7,6 +7,7 @@ namespace SecurityManager
 	using System.Windows.Forms;
 	using System.Data;
     using TigerNet;
+	using TriggerManager;
 	using System.Data.Odbc;
 
 	public class PropertiesPage : System.Windows.Forms.Form
