@@ -1,0 +1,145 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using Win32;
+
+namespace cvs2evo
+{
+	/// <summary>
+	/// Exports the whole history of a CVS repository through the cvs program: every revision of
+	/// every file is checked out into the checkout folder and copied to
+	/// FinishedLocation\revision\path, so that no revision overwrites another. Progress goes to the
+	/// bar, the percent label and the output box; the stop event ends the export between revisions.
+	/// </summary>
+	public class CVSBridge
+	{
+		private ProgressBar progressBar;
+		private ManualResetEvent eventStop;
+		private ManualResetEvent eventStopped;
+		private TextBox output;
+		private Label percentLabel;
+
+		private string cvsRoot;
+		private string finishedLocation;
+		private string checkoutLocation;
+
+		public CVSBridge(ProgressBar tProgressBar, ManualResetEvent tStop, ManualResetEvent tStopped, TextBox tOutput, Label tPercent)
+		{
+			progressBar = tProgressBar;
+			eventStop = tStop;
+			eventStopped = tStopped;
+			output = tOutput;
+			percentLabel = tPercent;
+		}
+
+		public string CVSRoot
+		{
+			get { return cvsRoot; }
+			set { cvsRoot = value; }
+		}
+
+		public string FinshedLocation
+		{
+			get { return finishedLocation; }
+			set { finishedLocation = value; }
+		}
+
+		public string CVSCheckoutLocation
+		{
+			get { return checkoutLocation; }
+			set { checkoutLocation = value; }
+		}
+
+		/// <summary>
+		/// True when every revision was exported; false when CVSRoot is no repository, a cvs call
+		/// fails, or the stop event ends the export (which then sets the stopped event).
+		/// </summary>
+		public bool getRepositoryHistory()
+		{
+			HiPerfTimer timer = new HiPerfTimer();
+			timer.Start();
+			if (!Directory.Exists(Path.Combine(cvsRoot, "CVSROOT")))
+			{
+				Report(cvsRoot + " is not a CVS repository.");
+				return false;
+			}
+
+			// Each entry is { path in the repository, revision }.
+			ArrayList revisions = new ArrayList();
+			foreach (string module in Directory.GetDirectories(cvsRoot))
+			{
+				if (Path.GetFileName(module) == "CVSROOT")
+					continue;
+				string log;
+				if (!Cvs(cvsRoot, out log, "rlog", Path.GetFileName(module)))
+					return false;
+				string file = null;
+				foreach (string line in log.Split('\n'))
+				{
+					if (line.StartsWith("RCS file: "))
+					{
+						file = line.Substring(10).Trim();
+						file = file.Substring(cvsRoot.TrimEnd('/').Length + 1, file.Length - cvsRoot.TrimEnd('/').Length - 3).Replace("/Attic/", "/");
+					}
+					else if (line.StartsWith("revision "))
+						revisions.Add(new string[] { file, line.Substring(9).Trim() });
+					else if (line.Contains("state: dead;"))
+						revisions.RemoveAt(revisions.Count - 1);
+				}
+			}
+			Report("Found " + revisions.Count + " revisions.");
+
+			for (int i = 0; i < revisions.Count; i++)
+			{
+				if (eventStop.WaitOne(0, false))
+				{
+					Report("Export cancelled.");
+					eventStopped.Set();
+					return false;
+				}
+				string[] revision = (string[])revisions[i];
+				string log;
+				if (!Cvs(checkoutLocation, out log, "checkout", "-r", revision[1], revision[0]))
+					return false;
+				string target = Path.Combine(Path.Combine(finishedLocation, revision[1]), revision[0]);
+				Directory.CreateDirectory(Path.GetDirectoryName(target));
+				File.Copy(Path.Combine(checkoutLocation, revision[0]), target, true);
+				int percent = (i + 1) * 100 / revisions.Count;
+				progressBar.Value = percent;
+				percentLabel.Text = percent + "%";
+				Report("Exported " + revision[0] + " " + revision[1]);
+			}
+
+			timer.Stop();
+			Report(string.Format("Export took {0:0.000} seconds.", timer.Duration));
+			return true;
+		}
+
+		private void Report(string text)
+		{
+			output.Text += text + "\r\n";
+		}
+
+		/// <summary>Runs cvs on the repository in folder; a failure is reported with cvs's own message.</summary>
+		private bool Cvs(string folder, out string log, params string[] args)
+		{
+			ProcessStartInfo start = new ProcessStartInfo("cvs", "-Q -d \"" + cvsRoot + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")));
+			start.WorkingDirectory = folder;
+			start.UseShellExecute = false;
+			start.RedirectStandardOutput = true;
+			start.RedirectStandardError = true;
+			Process cvs = Process.Start(start);
+			string errors = null;
+			cvs.ErrorDataReceived += (sender, e) => { if (e.Data != null) errors += e.Data + "\r\n"; };
+			cvs.BeginErrorReadLine();
+			log = cvs.StandardOutput.ReadToEnd();
+			cvs.WaitForExit();
+			if (cvs.ExitCode != 0)
+				Report("cvs " + args[0] + " failed: " + errors);
+			return cvs.ExitCode == 0;
+		}
+	}
+}
