@@ -226,5 +226,22 @@ namespace Suite.Tests
 				Assert.True(promotion.IsDisposed);
 			}
 		}
+
+		[Fact]
+		public void HelpSaysTheViewerIsMissingAndExitCloses()
+		{
+			Suite.Sample();
+			ObjectTree tree = Open();
+			bool told = false;
+			Suite.OnDialog("", box =>
+			{
+				told = true;
+				Suite.Click(box, "OK");
+			});
+			Suite.Call(tree, "menuHelpLaunch_Click", tree, EventArgs.Empty);
+			Assert.True(told);
+			Suite.Call(tree, "menuExit_Click", tree, EventArgs.Empty);
+			Assert.True(tree.IsDisposed);
+		}
 	}
 }
