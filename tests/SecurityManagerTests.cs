@@ -118,13 +118,18 @@ namespace Suite.Tests
 					Suite.Call(page, "checkReadAllow_Click", page, EventArgs.Empty);
 					Suite.Call(page, "checkWriteDeny_Click", page, EventArgs.Empty);
 					Suite.Click(page, "Apply");
+					Assert.Equal((short)0x10, Level(odbc, "AllowedPrivileges", Suite.Wheel, Suite.Ann, Suite.Cars));
+					Assert.Equal((short)0x20, Level(odbc, "DeniedPrivileges", Suite.Wheel, Suite.Ann, Suite.Cars));
+					Assert.Equal((short)0, Level(odbc, "AllowedPrivileges", Suite.Wheel, Suite.Designers, Suite.Cars));
+					// Inheriting again deletes the object's own settings.
+					Suite.OnDialog("pelleVio Security Manager", confirm => Suite.Click(confirm, "OK"));
+					Suite.Call(page, "checkBoxInherit_Click", page, EventArgs.Empty);
+					Suite.Click(page, "Apply");
 					page.Close();
 				});
 				Suite.Get<ListView>(tree, "listView1").Items[1].Selected = true;
 				Suite.Call(tree, "listView1_DoubleClick", tree, EventArgs.Empty);
-				Assert.Equal((short)0x10, Level(odbc, "AllowedPrivileges", Suite.Wheel, Suite.Ann, Suite.Cars));
-				Assert.Equal((short)0x20, Level(odbc, "DeniedPrivileges", Suite.Wheel, Suite.Ann, Suite.Cars));
-				Assert.Equal((short)0, Level(odbc, "AllowedPrivileges", Suite.Wheel, Suite.Designers, Suite.Cars));
+				Assert.Equal(0, Convert.ToInt32(Suite.Scalar(odbc, "SELECT COUNT(*) FROM AllowedPrivileges WHERE ObjectID=?", Suite.Wheel)));
 			}
 		}
 
@@ -140,11 +145,17 @@ namespace Suite.Tests
 				Suite.OnDialog("Properties for Cars", page =>
 				{
 					ListView entries = Suite.Get<ListView>(page, "listViewProperties");
-					seen = new[] { entries.Items[0].Text, Suite.Get<CheckBox>(page, "checkBoxInherit").Checked.ToString(), Suite.Get<Button>(page, "buttonParent").Enabled.ToString() };
+					seen = new[] { entries.Items[0].Text, Suite.Get<CheckBox>(page, "checkBoxInherit").Checked.ToString(), null };
+					Suite.OnDialog("pelleVio Security Manager", box =>
+					{
+						seen[2] = Suite.Get<string>(box, "msgbox_text");
+						Suite.Click(box, "OK");
+					});
+					Suite.Click(page, "Parent...");
 					page.Close();
 				});
 				TreeProperties(tree, Node(root.Nodes, "Cars"));
-				Assert.Equal(new[] { "Managers", "True", "True" }, seen);
+				Assert.Equal(new[] { "Managers", "True", "This object inherits its security from:\n\nRoot Production" }, seen);
 				Suite.OnDialog("Properties for Root Production", page =>
 				{
 					seen = new[] { Suite.Get<CheckBox>(page, "checkBoxInherit").Checked.ToString(), Suite.Get<Button>(page, "buttonParent").Enabled.ToString() };

@@ -174,7 +174,7 @@ namespace Suite.Tests
 			return false;
 		}
 
-		/// <summary>Runs act on the window titled title once a modal loop shows it.</summary>
+		/// <summary>Runs act on the modal window titled title once it shows.</summary>
 		public static Timer OnDialog(string title, Action<Form> act)
 		{
 			Timer timer = new Timer();
@@ -182,7 +182,7 @@ namespace Suite.Tests
 			timer.Tick += delegate
 			{
 				foreach (Form form in Application.OpenForms)
-					if (form.Text == title && form.Visible)
+					if (form.Text == title && form.Visible && form.Modal)
 					{
 						timer.Stop();
 						try
