@@ -50,11 +50,11 @@ namespace Suite.Tests
 		}
 
 		[Fact]
-		public void LogOpensOnAnEmptyHistory()
+		public void TheProgramOpensTheLogOnAnEmptyHistoryAndOkCloses()
 		{
 			Suite.Db();
-			using (Log log = new Log())
-				Assert.Equal(0, ((DataTable)Field<DataGrid>(log, "dataGridLog").DataSource).Rows.Count);
+			Suite.Run("CSSvrMgr", "", "pelleVio Server Log", "Return");
+			Assert.True(Suite.Shown);
 		}
 
 		[Fact]

@@ -68,6 +68,12 @@ namespace Suite.Tests
 			Suite.Call(tree, "treeProperties_Click", tree, System.EventArgs.Empty);
 		}
 
+		static void Select(ListView list, string trigger)
+		{
+			foreach (ListViewItem item in list.Items)
+				item.Selected = ((TriggerData)item.Tag).GetNumberedTrigger() == trigger;
+		}
+
 		[Fact]
 		public void OpensOnCommittedProductionsAndListsEachDocumentOnceUnderItsNewestName()
 		{
@@ -190,24 +196,23 @@ namespace Suite.Tests
 					ListView list = Suite.Get<ListView>(view, "listViewTriggers");
 					Assert.Equal(3, list.Items.Count);
 					Assert.Equal("wheel.dwg", list.Items[0].Text);
-					list.Items[1].Selected = true;
+					Select(list, "Trigger1");
 					Suite.OnDialog("Edit Trigger", edit =>
 					{
-						((EditTrigger)edit).Action = "/bin/TWO";
+						((EditTrigger)edit).Action = "/bin/ONE";
 						Suite.Click(edit, "Save");
 					});
 					Suite.Call(view, "buttonEdit_Click", view, System.EventArgs.Empty);
-					Assert.Contains("/bin/TWO", new[] { list.Items[0].SubItems[1].Text, list.Items[1].SubItems[1].Text, list.Items[2].SubItems[1].Text });
-					foreach (ListViewItem item in list.Items)
-						item.Selected = ((TriggerData)item.Tag).GetNumberedTrigger() == "Trigger1";
+					Assert.Contains("/bin/ONE", new[] { list.Items[0].SubItems[1].Text, list.Items[1].SubItems[1].Text, list.Items[2].SubItems[1].Text });
+					Select(list, "Trigger2");
 					Suite.OnDialog("Confirm Deletion", confirm => Suite.Click(confirm, "Yes"));
 					Suite.Call(view, "buttonDelete_Click", view, System.EventArgs.Empty);
 					Assert.Equal(2, list.Items.Count);
 					view.Close();
 				});
 				Suite.Call(tree, "menuMainViewTriggers_Click", tree, System.EventArgs.Empty);
-				Assert.Equal("/bin/three", Stored("DOCUMENTCMDR/Trigger1/Action/Custom"));
-				Assert.Equal("/bin/TWO", Stored("DOCUMENTCMDR/Trigger2/Action/Custom"));
+				Assert.Equal("/bin/ONE", Stored("DOCUMENTCMDR/Trigger1/Action/Custom"));
+				Assert.Equal("/bin/three", Stored("DOCUMENTCMDR/Trigger2/Action/Custom"));
 				Assert.Equal("", Stored("DOCUMENTCMDR/Trigger3"));
 			}
 		}
