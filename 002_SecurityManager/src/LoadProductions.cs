@@ -68,10 +68,13 @@ namespace SecurityManager
 			progDialog.Dispose();
 
 			//Enable form so the user can interact with it
+			// The form is changed on its own thread; Mono fails when this thread does it.
+			_ObjectTree.Invoke(new MethodInvoker(delegate {
 			_ObjectTree.Enabled = true;
 			// Pairs with SuspendLayout above and applies the deferred layout.
 			_ObjectTree.ResumeLayout(true);
 			_ObjectTree.Activate();
+			}));
 		}
 	}
 }

@@ -12,7 +12,8 @@ namespace cvs2evo
 	/// Exports the whole history of a CVS repository through the cvs program: every revision of
 	/// every file is checked out into the checkout folder and copied to
 	/// FinishedLocation\revision\path, so that no revision overwrites another. Progress goes to the
-	/// bar, the percent label and the output box; the stop event ends the export between revisions.
+	/// bar, the percent label and the output box, through the window's thread; the stop event ends
+	/// the export between revisions.
 	/// </summary>
 	public class CVSBridge
 	{
@@ -108,8 +109,11 @@ namespace cvs2evo
 				Directory.CreateDirectory(Path.GetDirectoryName(target));
 				File.Copy(Path.Combine(checkoutLocation, revision[0]), target, true);
 				int percent = (i + 1) * 100 / revisions.Count;
-				progressBar.Value = percent;
-				percentLabel.Text = percent + "%";
+				output.Invoke(new MethodInvoker(delegate
+				{
+					progressBar.Value = percent;
+					percentLabel.Text = percent + "%";
+				}));
 				Report("Exported " + revision[0] + " " + revision[1]);
 			}
 
@@ -118,9 +122,10 @@ namespace cvs2evo
 			return true;
 		}
 
+		/// <summary>Adds a line to the output box, on the window's thread.</summary>
 		private void Report(string text)
 		{
-			output.Text += text + "\r\n";
+			output.Invoke(new MethodInvoker(delegate { output.Text += text + "\r\n"; }));
 		}
 
 		/// <summary>Runs cvs on the repository in folder; a failure is reported with cvs's own message.</summary>

@@ -275,11 +275,14 @@ namespace cvs2evo
 		{
 			// The completion text is written only when the export returns true; a false result
 			// adds nothing here.
+			// The text box is changed on the window's thread; Mono fails when this thread does it.
 			if(cvsBridge.getRepositoryHistory())
 			{
+				Invoke(new MethodInvoker(delegate {
 				outputTextField.Text += "\r\nJob Finished Successfully." ;
 				outputTextField.Text += "\r\nFiles Saved to " + cvsBridge.FinshedLocation;
 				outputTextField.Text += "\r\nYou may now exit the application.";
+				}));
 			}
 		}
 

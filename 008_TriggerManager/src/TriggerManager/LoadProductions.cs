@@ -64,9 +64,12 @@ namespace TriggerManager
 			ProgressForm.Hide();
 			ProgressForm.Dispose();
 
+			// The form is changed on its own thread; Mono fails when this thread does it.
+			_ObjectTree.Invoke(new MethodInvoker(delegate {
 			_ObjectTree.Enabled=true;
 			_ObjectTree.ResumeLayout(true);
             _ObjectTree.Activate();
+			}));
 		}
 		#endregion
 	}
