@@ -6,7 +6,7 @@ namespace CSSvrMgr
 {
 	/// <summary>
 	/// No argument opens the server log; "start SERVICE" and "stop SERVICE MINUTES" open the
-	/// start and stop dialogs for that service.
+	/// start and stop dialogs for that service, and end when the dialog hides.
 	/// </summary>
 	public class Program
 	{
@@ -17,14 +17,14 @@ namespace CSSvrMgr
 			{
 				StartService form = new StartService();
 				form.ServiceController = new ServiceController(args[1]);
-				Application.Run(form);
+				form.ShowDialog();
 			}
 			else if (args.Length >= 3 && args[0] == "stop")
 			{
 				StopService form = new StopService();
 				form.ServiceController = new ServiceController(args[1]);
 				form.ShutdownDelay = Convert.ToDecimal(args[2]);
-				Application.Run(form);
+				form.ShowDialog();
 			}
 			else
 			{
