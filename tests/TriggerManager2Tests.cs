@@ -31,6 +31,8 @@ namespace Suite.Tests
 		static string Stored(string path)
 		{
 			XmlDocument events = new XmlDocument();
+			if (!System.IO.File.Exists(TriggerManager2.Trigger.GetEventsXmlFilePath()))
+				return "";
 			events.Load(Trigger.GetEventsXmlFilePath());
 			XmlNode node = events.SelectSingleNode("/Properties/Events/byCommand/" + path);
 			return node == null ? "" : node.InnerText;

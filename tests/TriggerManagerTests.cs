@@ -21,6 +21,8 @@ namespace Suite.Tests
 		static string Stored(string path)
 		{
 			XmlDocument events = new XmlDocument();
+			if (!System.IO.File.Exists(TriggerManager2.Trigger.GetEventsXmlFilePath()))
+				return "";
 			events.Load(TriggerManager2.Trigger.GetEventsXmlFilePath());
 			XmlNode node = events.SelectSingleNode("/Properties/Events/byCommand/" + path);
 			return node == null ? "" : node.InnerText;
