@@ -34,20 +34,22 @@ namespace Suite.Tests
 			return odbc;
 		}
 
-		public static void Exec(OdbcConnection odbc, string sql, params object[] values)
+		static OdbcCommand Command(OdbcConnection odbc, string sql, object[] values)
 		{
 			OdbcCommand command = new OdbcCommand(sql, odbc);
 			foreach (object value in values)
 				command.Parameters.AddWithValue("@p", value);
-			command.ExecuteNonQuery();
+			return command;
+		}
+
+		public static void Exec(OdbcConnection odbc, string sql, params object[] values)
+		{
+			Command(odbc, sql, values).ExecuteNonQuery();
 		}
 
 		public static object Scalar(OdbcConnection odbc, string sql, params object[] values)
 		{
-			OdbcCommand command = new OdbcCommand(sql, odbc);
-			foreach (object value in values)
-				command.Parameters.AddWithValue("@p", value);
-			return command.ExecuteScalar();
+			return Command(odbc, sql, values).ExecuteScalar();
 		}
 
 		/// <summary>

@@ -72,22 +72,25 @@ namespace SecurityManager
 				listBoxLadders.Items.Add(row["LadderName"].ToString());
 		}
 
-		private DataTable Select(string sSelect, params object[] values)
+		/// <summary>The statement with its values bound, in order, to its ? markers.</summary>
+		private OdbcCommand Command(string sSql, object[] values)
 		{
-			OdbcCommand command = new OdbcCommand(sSelect, _Odbc);
+			OdbcCommand command = new OdbcCommand(sSql, _Odbc);
 			foreach (object value in values)
 				command.Parameters.AddWithValue("@Value", value);
+			return command;
+		}
+
+		private DataTable Select(string sSelect, params object[] values)
+		{
 			DataSet ds = new DataSet();
-			new OdbcDataAdapter(command).Fill(ds, "Rows");
+			new OdbcDataAdapter(Command(sSelect, values)).Fill(ds, "Rows");
 			return ds.Tables["Rows"];
 		}
 
 		private void Execute(string sSql, params object[] values)
 		{
-			OdbcCommand command = new OdbcCommand(sSql, _Odbc);
-			foreach (object value in values)
-				command.Parameters.AddWithValue("@Value", value);
-			command.ExecuteNonQuery();
+			Command(sSql, values).ExecuteNonQuery();
 		}
 
 		/// <summary>The chosen step's number.</summary>
