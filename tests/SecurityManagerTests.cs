@@ -87,11 +87,11 @@ namespace Suite.Tests
 		[Fact]
 		public void CreatesAMissingRootProductionAndRekeysItsPlaceholderRows()
 		{
-			OdbcConnection odbc = Suite.Db(new object[] { "INSERT INTO AllowedPrivileges VALUES ('Root Production', ?, 1, 'ALLCONTEXTS')", Suite.Ann },
-				new object[] { "INSERT INTO DeniedPrivileges VALUES ('Root Production', ?, 0, 'ALLCONTEXTS')", Suite.Ann });
+			OdbcConnection odbc = Suite.Db(new object[] { "INSERT INTO AllowedPrivileges VALUES (?, ?, ?, ?)", "Root Production", Suite.Ann, 1, "ALLCONTEXTS" },
+				new object[] { "INSERT INTO DeniedPrivileges VALUES (?, ?, ?, ?)", "Root Production", Suite.Ann, 0, "ALLCONTEXTS" });
 			using (ObjectTree tree = Open())
 			{
-				string root = (string)Suite.Scalar(odbc, "SELECT ProdID FROM Productions WHERE Name='Root Production'");
+				string root = (string)Suite.Scalar(odbc, "SELECT ProdID FROM Productions WHERE Name=?", "Root Production");
 				Assert.Equal(36, root.Length);
 				Assert.Equal(root, Node(Suite.Get<TreeView>(tree, "treeView1").Nodes, "\\").Tag);
 				Assert.Equal(root, Suite.Scalar(odbc, "SELECT ObjectID FROM AllowedPrivileges"));
@@ -102,18 +102,24 @@ namespace Suite.Tests
 		[Fact]
 		public void DocumentPropertiesAddUsersAndGroupsSetChecksAndApply()
 		{
-			OdbcConnection odbc = Suite.Sample();
+			// Cars allows Managers Read and denies them Write under the root; wheel.dwg inherits that.
+			OdbcConnection odbc = Suite.Sample(new object[] { "INSERT INTO AllowedPrivileges VALUES (?, ?, ?, ?)", Suite.Cars, Suite.Managers, 0x10, Suite.Root },
+				new object[] { "INSERT INTO DeniedPrivileges VALUES (?, ?, ?, ?)", Suite.Cars, Suite.Managers, 0x20, Suite.Root });
 			using (ObjectTree tree = Open())
 			{
 				TreeView view = Suite.Get<TreeView>(tree, "treeView1");
 				view.SelectedNode = Node(Node(view.Nodes, "\\").Nodes, "Cars");
 				Suite.OnDialog("Properties for wheel.dwg", page =>
 				{
-					// The document inherits, so adding first asks how to break inheritance.
-					Suite.OnDialog("pelleVio Trigger Manager", choice => Suite.Click(choice, "Remove"));
+					// Laid out as designed: the buttons lie inside their tab page.
+					TabPage tab = Suite.Get<TabPage>(page, "tabPage1");
+					foreach (string button in new[] { "buttonAdd", "buttonRemove", "buttonParent" })
+						Assert.True(tab.ClientRectangle.Contains(Suite.Get<Button>(page, button).Bounds), button);
+					// The document inherits, so adding first asks how to break inheritance; Copy keeps Managers.
+					Suite.OnDialog("pelleVio Trigger Manager", choice => Suite.Click(choice, "Copy"));
 					Add(page, "Ann Smith", "Designers");
 					ListView entries = Suite.Get<ListView>(page, "listViewProperties");
-					Assert.Equal(2, entries.Items.Count);
+					Assert.Equal(3, entries.Items.Count);
 					Select(page, "Ann Smith");
 					Suite.Call(page, "checkReadAllow_Click", page, EventArgs.Empty);
 					Suite.Call(page, "checkWriteDeny_Click", page, EventArgs.Empty);
@@ -121,23 +127,25 @@ namespace Suite.Tests
 					Assert.Equal((short)0x10, Level(odbc, "AllowedPrivileges", Suite.Wheel, Suite.Ann, Suite.Cars));
 					Assert.Equal((short)0x20, Level(odbc, "DeniedPrivileges", Suite.Wheel, Suite.Ann, Suite.Cars));
 					Assert.Equal((short)0, Level(odbc, "AllowedPrivileges", Suite.Wheel, Suite.Designers, Suite.Cars));
-					// Inheriting again deletes the object's own settings.
+					Assert.Equal((short)0x10, Level(odbc, "AllowedPrivileges", Suite.Wheel, Suite.Managers, Suite.Cars));
+					Assert.Equal((short)0x20, Level(odbc, "DeniedPrivileges", Suite.Wheel, Suite.Managers, Suite.Cars));
+					// Inheriting again, in the same dialog, deletes the object's own settings.
 					Suite.OnDialog("pelleVio Security Manager", confirm => Suite.Click(confirm, "OK"));
 					Suite.Call(page, "checkBoxInherit_Click", page, EventArgs.Empty);
-					Suite.Click(page, "Apply");
-					page.Close();
+					Suite.Click(page, "OK");
 				});
 				Suite.Get<ListView>(tree, "listView1").Items[1].Selected = true;
 				Suite.Call(tree, "listView1_DoubleClick", tree, EventArgs.Empty);
 				Assert.Equal(0, Convert.ToInt32(Suite.Scalar(odbc, "SELECT COUNT(*) FROM AllowedPrivileges WHERE ObjectID=?", Suite.Wheel)));
+				Assert.Equal(0, Convert.ToInt32(Suite.Scalar(odbc, "SELECT COUNT(*) FROM DeniedPrivileges WHERE ObjectID=?", Suite.Wheel)));
 			}
 		}
 
 		[Fact]
 		public void ProductionPropertiesNameTheParentAndTheRootIsTheRootFolder()
 		{
-			OdbcConnection odbc = Suite.Sample(new object[] { "INSERT INTO AllowedPrivileges VALUES (?, ?, 1, 'ROOTPRODUCTIONCONTEXT')", Suite.Root, Suite.Managers },
-				new object[] { "INSERT INTO DeniedPrivileges VALUES (?, ?, 0, 'ROOTPRODUCTIONCONTEXT')", Suite.Root, Suite.Managers });
+			OdbcConnection odbc = Suite.Sample(new object[] { "INSERT INTO AllowedPrivileges VALUES (?, ?, ?, ?)", Suite.Root, Suite.Managers, 1, "ROOTPRODUCTIONCONTEXT" },
+				new object[] { "INSERT INTO DeniedPrivileges VALUES (?, ?, ?, ?)", Suite.Root, Suite.Managers, 0, "ROOTPRODUCTIONCONTEXT" });
 			using (ObjectTree tree = Open())
 			{
 				TreeNode root = Node(Suite.Get<TreeView>(tree, "treeView1").Nodes, "\\");
@@ -232,7 +240,7 @@ namespace Suite.Tests
 					item.Selected = item.Text == "Ann Smith";
 				Suite.Click(promotion, "Remove");
 				Suite.Click(promotion, "OK");
-				Assert.Equal(1, Convert.ToInt32(Suite.Scalar(odbc, "SELECT COUNT(*) FROM AllowedPrivileges WHERE ObjectID='Release'")));
+				Assert.Equal(1, Convert.ToInt32(Suite.Scalar(odbc, "SELECT COUNT(*) FROM AllowedPrivileges WHERE ObjectID=?", "Release")));
 				Assert.Null(Level(odbc, "AllowedPrivileges", "Release", Suite.Ann, "2"));
 				Assert.True(promotion.IsDisposed);
 			}

@@ -1286,7 +1286,8 @@ namespace SecurityManager
 		{
 			if(bCopy && _sUltimateParent != null && _sUltimateParent.Length>0)
 			{
-				string sUltimateParentContextPath = _sUltimateParentContextPath;
+				// The parent's rows stand under the last part of its path, the key _GetPrivileges read.
+				string sUltimateParentContextPath = _sUltimateParentContextPath.Substring(_sUltimateParentContextPath.LastIndexOf("\\")+1);
 
 				DataView dv = new DataView(_dsAllowed.Tables["Allowed"],"ObjectID='" + _sUltimateParent + "' AND HashedObjectContext='ALLCONTEXTS'","ObjectID",DataViewRowState.CurrentRows);
 				foreach(DataRowView rowView in dv)
@@ -2080,10 +2081,13 @@ namespace SecurityManager
 		{
 			_daDocuments.SelectCommand.CommandText = "SELECT * FROM documents WHERE ID=?";
 			_daDocuments.SelectCommand.Parameters[0].Value = (_ObjectID == null ? string.Empty : _ObjectID);
+			_dsDocuments.Tables["Documents"].Clear();
 			_daDocuments.Fill(_dsDocuments,"Documents");
 			_daAllowed.SelectCommand.CommandText = "SELECT * FROM AllowedPrivileges";
+			_dsAllowed.Tables["Allowed"].Clear();
 			_daAllowed.Fill(_dsAllowed,"Allowed");
 			_daDenied.SelectCommand.CommandText = "SELECT * FROM DeniedPrivileges";
+			_dsDenied.Tables["Denied"].Clear();
 			_daDenied.Fill(_dsDenied,"Denied");
 		}
 
