@@ -9,18 +9,9 @@ namespace Suite.Tests
 {
 	public class Cvs2evoTests
 	{
-		static string Folder(string name)
-		{
-			string path = Path.Combine(Path.GetTempPath(), "cvs2evo-" + name);
-			if (Directory.Exists(path))
-				Directory.Delete(path, true);
-			Directory.CreateDirectory(path);
-			return path;
-		}
-
 		static void Cvs(string folder, string args)
 		{
-			ProcessStartInfo start = new ProcessStartInfo("cvs", "-Q -d " + Path.Combine(Path.GetTempPath(), "cvs2evo-repo") + " " + args);
+			ProcessStartInfo start = new ProcessStartInfo("cvs", "-Q -d " + Path.Combine(Path.GetTempPath(), "suite-repo") + " " + args);
 			start.WorkingDirectory = folder;
 			start.UseShellExecute = false;
 			Process.Start(start).WaitForExit();
@@ -32,7 +23,7 @@ namespace Suite.Tests
 		/// </summary>
 		static string Repository()
 		{
-			string repository = Folder("repo"), source = Folder("source"), work = Folder("work");
+			string repository = Suite.Folder("repo"), source = Suite.Folder("source"), work = Suite.Folder("work");
 			Cvs(source, "init");
 			Directory.CreateDirectory(Path.Combine(source, "sub"));
 			File.WriteAllText(Path.Combine(source, "a.txt"), "one\n");
@@ -40,10 +31,11 @@ namespace Suite.Tests
 			File.WriteAllText(Path.Combine(source, "sub", "c.txt"), "deep\n");
 			Cvs(source, "import -m init proj vendor start");
 			Cvs(work, "checkout proj");
+			// A message that reads like a field of the log is still only a message.
 			foreach (string text in new[] { "two\n", "three\n" })
 			{
 				File.WriteAllText(Path.Combine(work, "proj", "a.txt"), text);
-				Cvs(Path.Combine(work, "proj"), "commit -m next a.txt");
+				Cvs(Path.Combine(work, "proj"), "commit -m \"revision of the wording\" a.txt");
 			}
 			return repository;
 		}
@@ -62,8 +54,8 @@ namespace Suite.Tests
 		[Fact]
 		public void ExportsEveryRevisionOfEveryFileAndReportsProgress()
 		{
-			string finished = Folder("finished");
-			cvs2evo.cvs2evo form = Go(Repository(), Folder("checkout"), finished);
+			string finished = Suite.Folder("finished");
+			cvs2evo.cvs2evo form = Go(Repository(), Suite.Folder("checkout"), finished);
 			Thread worker = Suite.Get<Thread>(form, "workerThread");
 			Suite.PumpUntil(() => !worker.IsAlive);
 			Suite.Pump();
@@ -85,8 +77,8 @@ namespace Suite.Tests
 		[Fact]
 		public void GoOnAFolderThatIsNoRepositoryReportsItAndWritesNothing()
 		{
-			string finished = Folder("finished");
-			cvs2evo.cvs2evo form = Go(Folder("norepo"), Folder("checkout"), finished);
+			string finished = Suite.Folder("finished");
+			cvs2evo.cvs2evo form = Go(Suite.Folder("norepo"), Suite.Folder("checkout"), finished);
 			Thread worker = Suite.Get<Thread>(form, "workerThread");
 			Suite.PumpUntil(() => !worker.IsAlive);
 			Suite.Pump();
@@ -100,8 +92,8 @@ namespace Suite.Tests
 		[Fact]
 		public void CancelStopsTheWorkerAndClosesTheWindow()
 		{
-			string finished = Folder("finished");
-			cvs2evo.cvs2evo form = Go(Repository(), Folder("checkout"), finished);
+			string finished = Suite.Folder("finished");
+			cvs2evo.cvs2evo form = Go(Repository(), Suite.Folder("checkout"), finished);
 			Thread worker = Suite.Get<Thread>(form, "workerThread");
 			Suite.PumpUntil(() => Suite.Get<TextBox>(form, "outputTextField").Text.Contains("Exported"));
 			Suite.Click(form, "Cancel");

@@ -77,18 +77,31 @@ namespace cvs2evo
 				string log;
 				if (!Cvs(cvsRoot, out log, "rlog", Path.GetFileName(module)))
 					return false;
+				// Read by the log's layout, so that a commit message is never taken for its fields:
+				// "RCS file: " opens a file's block at the start or after the line of 77 "=", and a
+				// revision is the "revision " line after the line of 28 "-", with its state on the
+				// "date: " line that follows.
 				string file = null;
-				foreach (string line in log.Split('\n'))
+				bool header = true;
+				string[] lines = log.Split('\n');
+				for (int n = 0; n < lines.Length; n++)
 				{
-					if (line.StartsWith("RCS file: "))
+					string line = lines[n];
+					if (line.TrimEnd() == new string('=', 77))
+						header = true;
+					else if (header && line.StartsWith("RCS file: "))
 					{
+						header = false;
 						file = line.Substring(10).Trim();
 						file = file.Substring(cvsRoot.TrimEnd('/').Length + 1, file.Length - cvsRoot.TrimEnd('/').Length - 3).Replace("/Attic/", "/");
 					}
-					else if (line.StartsWith("revision "))
-						revisions.Add(new string[] { file, line.Substring(9).Trim() });
-					else if (line.Contains("state: dead;"))
-						revisions.RemoveAt(revisions.Count - 1);
+					else if (!header && line.TrimEnd() == "----------------------------" && n + 2 < lines.Length
+						&& lines[n + 1].StartsWith("revision ") && lines[n + 2].StartsWith("date: "))
+					{
+						if (!lines[n + 2].Contains("state: dead;"))
+							revisions.Add(new string[] { file, lines[n + 1].Substring(9).Trim() });
+						n += 2;
+					}
 				}
 			}
 			Report("Found " + revisions.Count + " revisions.");
@@ -131,14 +144,14 @@ namespace cvs2evo
 		/// <summary>Runs cvs on the repository in folder; a failure is reported with cvs's own message.</summary>
 		private bool Cvs(string folder, out string log, params string[] args)
 		{
-			ProcessStartInfo start = new ProcessStartInfo("cvs", "-Q -d \"" + cvsRoot + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")));
+			ProcessStartInfo start = new ProcessStartInfo("cvs", "-Q -d \"" + cvsRoot + "\" " + string.Join(" ", Array.ConvertAll(args, delegate(string a) { return "\"" + a + "\""; })));
 			start.WorkingDirectory = folder;
 			start.UseShellExecute = false;
 			start.RedirectStandardOutput = true;
 			start.RedirectStandardError = true;
 			Process cvs = Process.Start(start);
 			string errors = null;
-			cvs.ErrorDataReceived += (sender, e) => { if (e.Data != null) errors += e.Data + "\r\n"; };
+			cvs.ErrorDataReceived += delegate(object sender, DataReceivedEventArgs e) { if (e.Data != null) errors += e.Data + "\r\n"; };
 			cvs.BeginErrorReadLine();
 			log = cvs.StandardOutput.ReadToEnd();
 			cvs.WaitForExit();
