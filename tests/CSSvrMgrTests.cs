@@ -25,12 +25,12 @@ namespace Suite.Tests
 		[Fact]
 		public void LogShowsNamesVersionsAndDisplayDates()
 		{
-			Suite.Db(new object[] { "INSERT INTO users VALUES (?, 'Ann Smith', '0')", User },
-				new object[] { "INSERT INTO Productions VALUES (?, 'Cars', 0)", Prod },
-				new object[] { "INSERT INTO Documents VALUES (?, 'wheel.dwg')", Doc },
-				new object[] { "INSERT INTO LogHistory VALUES (1, 'Promote', 1, ?, 3, 0, ?, 2, ?, 'PC1', '20261214013000', 0)", Prod, Doc, User },
-				new object[] { "INSERT INTO LogHistory VALUES (2, 'Add', NULL, ?, 1, NULL, ?, 4, ?, 'PC2', '20261214020000', 5)", Doc, Unknown, "nobody" },
-				new object[] { "INSERT INTO LogHistory VALUES (3, 'Add', 1, ?, 1, 0, ?, 1, ?, 'PC2', 'soon', 0)", Unknown, "short", User });
+			Suite.Db(new object[] { "INSERT INTO users VALUES (?, ?, ?)", User, "Ann Smith", "0" },
+				new object[] { "INSERT INTO Productions VALUES (?, ?, ?)", Prod, "Cars", 0 },
+				new object[] { "INSERT INTO Documents VALUES (?, ?)", Doc, "wheel.dwg" },
+				new object[] { "INSERT INTO LogHistory VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)", 1, "Promote", 1, Prod, 3, 0, Doc, 2, User, "PC1", "20261214013000", 0 },
+				new object[] { "INSERT INTO LogHistory VALUES (?, ?, NULL, ?, ?, NULL, ?, ?, ?, ?, ?, ?)", 2, "Add", Doc, 1, Unknown, 4, "nobody", "PC2", "20261214020000", 5 },
+				new object[] { "INSERT INTO LogHistory VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)", 3, "Add", 1, Unknown, 1, 0, "short", 1, User, "PC2", "soon", 0 });
 			using (Log log = new Log())
 			{
 				DataTable table = (DataTable)Field<DataGrid>(log, "dataGridLog").DataSource;

@@ -18,10 +18,15 @@ namespace Suite.Tests
 			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
 			string schema = File.ReadAllText(Path.Combine(Suite.Bin, "..", "db", "schema.sql"));
 			Process sqlite = Process.Start(new ProcessStartInfo("sqlite3", file) { UseShellExecute = false, RedirectStandardInput = true });
-			sqlite.StandardInput.Write(schema + "INSERT INTO LogHistory (LogID, User) VALUES (1, 'ann');"
-				+ "INSERT INTO ProductionVersionInfo (ProdID, User) VALUES ('p', 'bob');");
+			sqlite.StandardInput.Write(schema);
 			sqlite.StandardInput.Close();
 			sqlite.WaitForExit();
+			using (OdbcConnection odbc = new OdbcConnection("Driver=SQLite3;Database=" + file))
+			{
+				odbc.Open();
+				Suite.Exec(odbc, "INSERT INTO LogHistory (LogID, User) VALUES (?, ?)", 1, "ann");
+				Suite.Exec(odbc, "INSERT INTO ProductionVersionInfo (ProdID, User) VALUES (?, ?)", "p", "bob");
+			}
 			return file;
 		}
 

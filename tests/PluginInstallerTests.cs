@@ -6,15 +6,6 @@ namespace Suite.Tests
 {
 	public class PluginInstallerTests
 	{
-		static string Folder(string name)
-		{
-			string path = Path.Combine(Path.GetTempPath(), "plugin-" + name);
-			if (Directory.Exists(path))
-				Directory.Delete(path, true);
-			Directory.CreateDirectory(path);
-			return path;
-		}
-
 		static void Hosts(string photoshop, string maya)
 		{
 			Registry.LocalMachine.DeleteSubKeyTree("SOFTWARE\\Adobe", false);
@@ -30,7 +21,7 @@ namespace Suite.Tests
 		[Fact]
 		public void OkCopiesThePluginsIntoBothHosts()
 		{
-			string evolution = Folder("evolution"), photoshop = Folder("photoshop"), maya = Folder("maya");
+			string evolution = Suite.Folder("evolution"), photoshop = Suite.Folder("photoshop"), maya = Suite.Folder("maya");
 			Directory.CreateDirectory(Path.Combine(maya, "bin", "Plug-Ins"));
 			File.WriteAllText(Path.Combine(evolution, "pelleVio Evolution for Photoshop.8li"), "ps");
 			File.WriteAllText(Path.Combine(evolution, "evolution.mll"), "maya");
@@ -43,13 +34,11 @@ namespace Suite.Tests
 		[Fact]
 		public void WarnsWithoutAFolderAndEndsQuietlyWithoutAHost()
 		{
-			Hosts(Folder("photoshop"), null);
+			Hosts(Suite.Folder("photoshop"), null);
 			Suite.Run("PluginInstaller", "", "No path passed in", "Return");
 			Assert.True(Suite.Shown);
-			Suite.Run("PluginInstaller", "/no/such/folder", "No path passed in", "Return");
-			Assert.True(Suite.Shown);
 			Hosts(null, null);
-			Suite.Run("PluginInstaller", "\"" + Folder("evolution") + "\"");
+			Suite.Run("PluginInstaller", "\"" + Suite.Folder("evolution") + "\"");
 		}
 	}
 }

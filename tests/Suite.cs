@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -99,35 +100,56 @@ namespace Suite.Tests
 		/// </summary>
 		public static OdbcConnection Sample(params object[][] more)
 		{
-			OdbcConnection odbc = Db(new object[] { "INSERT INTO Productions VALUES (?, 'Root Production', 0)", Root },
-				new object[] { "INSERT INTO Productions VALUES (?, 'Cars', 0)", Cars },
-				new object[] { "INSERT INTO Productions VALUES (?, 'Draft', 0)", Draft },
-				new object[] { "INSERT INTO Productions VALUES (?, 'Wheels', 0)", Wheels },
-				new object[] { "INSERT INTO ProductionVersions VALUES (?, 0, ?, 1)", Root, Cars },
-				new object[] { "INSERT INTO ProductionVersions VALUES (?, 0, ?, 1)", Root, Draft },
-				new object[] { "INSERT INTO ProductionVersions VALUES (?, 0, ?, 1)", Cars, Wheels },
-				new object[] { "INSERT INTO ProductionVersions VALUES (?, 0, ?, 2)", Cars, Wheel },
-				new object[] { "INSERT INTO ProductionVersions VALUES (?, 0, ?, 2)", Cars, Notes },
-				new object[] { "INSERT INTO ProductionVersionInfo VALUES (?, 0, 1, ?)", Cars, Ann },
-				new object[] { "INSERT INTO ProductionVersionInfo VALUES (?, 0, 0, ?)", Draft, Ann },
-				new object[] { "INSERT INTO ProductionVersionInfo VALUES (?, 0, 1, ?)", Wheels, Ann },
-				new object[] { "INSERT INTO Documents VALUES (?, 'wheel.dwg')", Wheel },
-				new object[] { "INSERT INTO Documents VALUES (?, 'notes.txt')", Notes },
-				new object[] { "INSERT INTO DocumentVersions VALUES (?, 1, 'wheel_old.dwg')", Wheel },
-				new object[] { "INSERT INTO DocumentVersions VALUES (?, 2, 'wheel.dwg')", Wheel },
-				new object[] { "INSERT INTO DocumentVersions VALUES (?, 1, 'notes_old.txt')", Notes },
-				new object[] { "INSERT INTO DocumentVersions VALUES (?, 2, 'notes.txt')", Notes },
-				new object[] { "INSERT INTO users VALUES (?, 'Ann Smith', '0')", Ann },
-				new object[] { "INSERT INTO users VALUES (?, 'Bob Jones', '1')", Bob },
-				new object[] { "INSERT INTO groups VALUES (?, 'Designers')", Designers },
-				new object[] { "INSERT INTO groups VALUES (?, 'Managers')", Managers },
-				new object[] { "INSERT INTO PromotionLadders VALUES ('Release', 1, 'Draft')" },
-				new object[] { "INSERT INTO PromotionLadders VALUES ('Release', 2, 'Review')" },
-				new object[] { "INSERT INTO PromotionLadders VALUES ('Release', 3, 'Final')" },
-				new object[] { "INSERT INTO ProductionState VALUES (?, 'Release', 1)", Cars });
+			OdbcConnection odbc = Db(new object[] { "INSERT INTO Productions VALUES (?, ?, ?)", Root, "Root Production", 0 },
+				new object[] { "INSERT INTO Productions VALUES (?, ?, ?)", Cars, "Cars", 0 },
+				new object[] { "INSERT INTO Productions VALUES (?, ?, ?)", Draft, "Draft", 0 },
+				new object[] { "INSERT INTO Productions VALUES (?, ?, ?)", Wheels, "Wheels", 0 },
+				new object[] { "INSERT INTO ProductionVersions VALUES (?, ?, ?, ?)", Root, 0, Cars, 1 },
+				new object[] { "INSERT INTO ProductionVersions VALUES (?, ?, ?, ?)", Root, 0, Draft, 1 },
+				new object[] { "INSERT INTO ProductionVersions VALUES (?, ?, ?, ?)", Cars, 0, Wheels, 1 },
+				new object[] { "INSERT INTO ProductionVersions VALUES (?, ?, ?, ?)", Cars, 0, Wheel, 2 },
+				new object[] { "INSERT INTO ProductionVersions VALUES (?, ?, ?, ?)", Cars, 0, Notes, 2 },
+				new object[] { "INSERT INTO ProductionVersionInfo VALUES (?, ?, ?, ?)", Cars, 0, 1, Ann },
+				new object[] { "INSERT INTO ProductionVersionInfo VALUES (?, ?, ?, ?)", Draft, 0, 0, Ann },
+				new object[] { "INSERT INTO ProductionVersionInfo VALUES (?, ?, ?, ?)", Wheels, 0, 1, Ann },
+				new object[] { "INSERT INTO Documents VALUES (?, ?)", Wheel, "wheel.dwg" },
+				new object[] { "INSERT INTO Documents VALUES (?, ?)", Notes, "notes.txt" },
+				new object[] { "INSERT INTO DocumentVersions VALUES (?, ?, ?)", Wheel, 1, "wheel_old.dwg" },
+				new object[] { "INSERT INTO DocumentVersions VALUES (?, ?, ?)", Wheel, 2, "wheel.dwg" },
+				new object[] { "INSERT INTO DocumentVersions VALUES (?, ?, ?)", Notes, 1, "notes_old.txt" },
+				new object[] { "INSERT INTO DocumentVersions VALUES (?, ?, ?)", Notes, 2, "notes.txt" },
+				new object[] { "INSERT INTO users VALUES (?, ?, ?)", Ann, "Ann Smith", "0" },
+				new object[] { "INSERT INTO users VALUES (?, ?, ?)", Bob, "Bob Jones", "1" },
+				new object[] { "INSERT INTO groups VALUES (?, ?)", Designers, "Designers" },
+				new object[] { "INSERT INTO groups VALUES (?, ?)", Managers, "Managers" },
+				new object[] { "INSERT INTO PromotionLadders VALUES (?, ?, ?)", "Release", 1, "Draft" },
+				new object[] { "INSERT INTO PromotionLadders VALUES (?, ?, ?)", "Release", 2, "Review" },
+				new object[] { "INSERT INTO PromotionLadders VALUES (?, ?, ?)", "Release", 3, "Final" },
+				new object[] { "INSERT INTO ProductionState VALUES (?, ?, ?)", Cars, "Release", 1 });
 			foreach (object[] row in more)
 				Exec(odbc, (string)row[0], System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Skip(row, 1)));
 			return odbc;
+		}
+
+		/// <summary>An empty folder of that name in the temporary folder.</summary>
+		public static string Folder(string name)
+		{
+			string path = Path.Combine(Path.GetTempPath(), "suite-" + name);
+			if (Directory.Exists(path))
+				Directory.Delete(path, true);
+			Directory.CreateDirectory(path);
+			return path;
+		}
+
+		/// <summary>The value stored under Events/byCommand/path in events.xml, or "" when none is.</summary>
+		public static string Stored(string path)
+		{
+			XmlDocument events = new XmlDocument();
+			if (!File.Exists(TriggerManager2.Trigger.GetEventsXmlFilePath()))
+				return "";
+			events.Load(TriggerManager2.Trigger.GetEventsXmlFilePath());
+			XmlNode node = events.SelectSingleNode("/Properties/Events/byCommand/" + path);
+			return node == null ? "" : node.InnerText;
 		}
 
 		/// <summary>A private field of a form or control.</summary>

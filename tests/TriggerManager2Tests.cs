@@ -1,8 +1,8 @@
 using System.IO;
 using System.Windows.Forms;
-using System.Xml;
 using TriggerManager2;
 using Xunit;
+using static Suite.Tests.Suite;
 
 namespace Suite.Tests
 {
@@ -25,17 +25,6 @@ namespace Suite.Tests
 				if (node.Text == name)
 					return node;
 			return null;
-		}
-
-		/// <summary>A value of events.xml, "" when missing.</summary>
-		static string Stored(string path)
-		{
-			XmlDocument events = new XmlDocument();
-			if (!System.IO.File.Exists(TriggerManager2.Trigger.GetEventsXmlFilePath()))
-				return "";
-			events.Load(Trigger.GetEventsXmlFilePath());
-			XmlNode node = events.SelectSingleNode("/Properties/Events/byCommand/" + path);
-			return node == null ? "" : node.InnerText;
 		}
 
 		/// <summary>Steps through the wizard: an event, then the custom action with program and arguments.</summary>

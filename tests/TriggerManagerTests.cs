@@ -1,8 +1,8 @@
 extern alias older;
 using System.Windows.Forms;
-using System.Xml;
 using older::TriggerManager;
 using Xunit;
+using static Suite.Tests.Suite;
 
 namespace Suite.Tests
 {
@@ -16,16 +16,6 @@ namespace Suite.Tests
 			TreeView view = Suite.Get<TreeView>(tree, "treeView1");
 			Suite.PumpUntil(() => view.Nodes.Count > 0 && view.Nodes[0].Nodes.Count > 0 && tree.Enabled);
 			return tree;
-		}
-
-		static string Stored(string path)
-		{
-			XmlDocument events = new XmlDocument();
-			if (!System.IO.File.Exists(TriggerManager2.Trigger.GetEventsXmlFilePath()))
-				return "";
-			events.Load(TriggerManager2.Trigger.GetEventsXmlFilePath());
-			XmlNode node = events.SelectSingleNode("/Properties/Events/byCommand/" + path);
-			return node == null ? "" : node.InnerText;
 		}
 
 		/// <summary>Opens Triggers on the document or production, picks the event and fills its dialog.</summary>

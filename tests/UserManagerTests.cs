@@ -17,9 +17,9 @@ namespace Suite.Tests
 		[Fact]
 		public void CountsTheEnabledUsersAndFallsBackWhenTheQueryFails()
 		{
-			OdbcConnection odbc = Suite.Db(new object[] { "INSERT INTO users VALUES ('a', 'A', '0')" },
-				new object[] { "INSERT INTO users VALUES ('b', 'B', '1')" },
-				new object[] { "INSERT INTO users VALUES ('c', 'C', '0')" });
+			OdbcConnection odbc = Suite.Db(new object[] { "INSERT INTO users VALUES (?, ?, ?)", "a", "A", "0" },
+				new object[] { "INSERT INTO users VALUES (?, ?, ?)", "b", "B", "1" },
+				new object[] { "INSERT INTO users VALUES (?, ?, ?)", "c", "C", "0" });
 			Assert.Equal(2, EVOlicense.GetNumActiveUsers(odbc));
 			Assert.Equal(-1, EVOlicense.GetNumActiveUsers(new OdbcConnection("DSN=NoSuchSource")));
 		}

@@ -122,8 +122,8 @@ namespace SecurityManager
 			treeView1.SelectedImageIndex = 1;
 
 			//create the delegate used to call the commands & production node functions
-			CallAddProductionsNode = new AddProductionsNodeDelegate(AddCommandsNode);
-			CallAddProductionsNode += new AddProductionsNodeDelegate(AddProductionsNode);
+			CallAddProductionsNode = new AddProductionsNodeDelegate(AddProductionsNode);
+			CallAddProductionsNode += new AddProductionsNodeDelegate(AddCommandsNode);
 			
 
 			//start up a loader thread that will load our production structure

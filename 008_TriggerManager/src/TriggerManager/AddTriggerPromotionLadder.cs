@@ -1,4 +1,3 @@
-using System.Data;
 using System.Data.Odbc;
 using System.Windows.Forms;
 
@@ -6,14 +5,15 @@ namespace TriggerManager
 {
 	/// <summary>
 	/// The AddTriggerRenameProduction dialog for the Promotion event, which also chooses the ladder
-	/// (from the production's ProductionState) and the step (that ladder's steps in order), stored
-	/// as the trigger's second and third parameters.
+	/// (from the production's ProductionState) and the step (that ladder's steps in order), read
+	/// through TriggerManager2's PropertyManagerInterface and stored as the trigger's second and
+	/// third parameters.
 	/// </summary>
 	public class AddTriggerPromotionLadder : AddTriggerRenameProduction
 	{
 		private ComboBox comboLadders = new ComboBox();
 		private ComboBox comboSteps = new ComboBox();
-		private OdbcConnection _LadderOdbc;
+		private TriggerManager2.PropertyManagerInterface _pm = new TriggerManager2.PropertyManagerInterface();
 
 		public AddTriggerPromotionLadder(ObjectTree tsObjectTree, string tsObjectID,
 			OdbcConnection tsOdbc, OdbcDataAdapter tsOdbcAdapter, OdbcCommand tsOdbcCommand)
@@ -22,7 +22,6 @@ namespace TriggerManager
 			_sEventName = "Promotion";
 			_sEventType = new EventData().GetEventID(_sEventName);
 			Text = "Trigger on Promotion Event";
-			_LadderOdbc = tsOdbc;
 
 			foreach (Control control in Controls)
 				control.Top += 64;
@@ -40,23 +39,14 @@ namespace TriggerManager
 			comboLadders.SelectedIndexChanged += new System.EventHandler(comboLadders_SelectedIndexChanged);
 			Controls.AddRange(new Control[] { labelLadder, comboLadders, labelStep, comboSteps });
 
-			DataSet dsLadders = new DataSet();
-			OdbcDataAdapter aLadders = new OdbcDataAdapter("SELECT DISTINCT LadderName FROM ProductionState WHERE ProdID=?", tsOdbc);
-			aLadders.SelectCommand.Parameters.Add(new OdbcParameter("ProdID", tsObjectID ?? ""));
-			aLadders.Fill(dsLadders, "Ladders");
-			foreach (DataRow row in dsLadders.Tables["Ladders"].Rows)
-				comboLadders.Items.Add((string)row["LadderName"]);
+			_pm.openConnection();
+			comboLadders.Items.AddRange(_pm.getLadders(tsObjectID));
 		}
 
 		private void comboLadders_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			comboSteps.Items.Clear();
-			DataSet dsSteps = new DataSet();
-			OdbcDataAdapter aSteps = new OdbcDataAdapter("SELECT StepName FROM PromotionLadders WHERE LadderName=? ORDER BY Step", _LadderOdbc);
-			aSteps.SelectCommand.Parameters.Add(new OdbcParameter("LadderName", (string)comboLadders.SelectedItem));
-			aSteps.Fill(dsSteps, "Steps");
-			foreach (DataRow row in dsSteps.Tables["Steps"].Rows)
-				comboSteps.Items.Add((string)row["StepName"]);
+			comboSteps.Items.AddRange(_pm.getSteps((string)comboLadders.SelectedItem));
 		}
 
 		/// <summary>

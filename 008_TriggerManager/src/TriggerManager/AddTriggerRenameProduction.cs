@@ -22,7 +22,6 @@ namespace TriggerManager
 		private System.Windows.Forms.Label labelAction;
 		protected string                     _sEventType;
 		protected string                     _sEventName;
-		protected string                     _sMatchSubtype = "1";
 		private OdbcConnection               _Odbc;
 		private OdbcDataAdapter              _Adapter;
 		private OdbcCommand                  _Command;
@@ -234,7 +233,7 @@ namespace TriggerManager
 			{
 				string sNumberedTrigger = "Trigger" + nTriggerNumber;
 
-				_ObjectTree.WriteNewTrigger(_sEventType, _sEventName, _sMatchSubtype, 
+				_ObjectTree.WriteNewTrigger(_sEventType, _sEventName, "1", 
 						checkBoxApplyToAll.Checked,
 						_sObjectID, textAction.Text, textActionParameters.Text,
 						sPath, sNumberedTrigger);
@@ -243,7 +242,7 @@ namespace TriggerManager
 			}
 			else
 			{
-				_ObjectTree.WriteNewTrigger(_sEventType, _sEventName, _sMatchSubtype,
+				_ObjectTree.WriteNewTrigger(_sEventType, _sEventName, "1",
 						checkBoxApplyToAll.Checked,
 						_sObjectID, textAction.Text, textActionParameters.Text,
 						sPath, _sNumberedTrigger);
