@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.ServiceProcess;
 using System.Windows.Forms;
 using CSSvrMgr;
@@ -17,11 +16,6 @@ namespace Suite.Tests
 		const string Doc = "33333333-3333-3333-3333-333333333333";
 		const string Unknown = "44444444-4444-4444-4444-444444444444";
 
-		static T Field<T>(object form, string name)
-		{
-			return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-		}
-
 		[Fact]
 		public void LogShowsNamesVersionsAndDisplayDates()
 		{
@@ -33,7 +27,7 @@ namespace Suite.Tests
 				new object[] { "INSERT INTO LogHistory VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)", 3, "Add", 1, Unknown, 1, 0, "short", 1, User, "PC2", "soon", 0 });
 			using (Log log = new Log())
 			{
-				DataTable table = (DataTable)Field<DataGrid>(log, "dataGridLog").DataSource;
+				DataTable table = (DataTable)Suite.Get<DataGrid>(log, "dataGridLog").DataSource;
 				Assert.Equal(new[] { "LogID", "Action", "ObjectID", "ChildID", "User", "TimeCreated", "ErrorCode" },
 					table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
 				Assert.Equal("Cars- v 3", table.Rows[0]["ObjectID"]);
@@ -63,7 +57,7 @@ namespace Suite.Tests
 			using (StartService form = new StartService())
 			{
 				form.ServiceController = new ServiceController("pelleVio");
-				Assert.Equal("The server could not be started.  It may not be installed correctly.", Field<Label>(form, "labelServerStartupPleaseWait").Text);
+				Assert.Equal("The server could not be started.  It may not be installed correctly.", Suite.Get<Label>(form, "labelServerStartupPleaseWait").Text);
 			}
 		}
 
@@ -74,7 +68,7 @@ namespace Suite.Tests
 			{
 				form.ServiceController = new ServiceController("pelleVio");
 				form.ShutdownDelay = 1.5m;
-				Assert.Equal(1100, Field<ProgressBar>(form, "progressBar1").Maximum);
+				Assert.Equal(1100, Suite.Get<ProgressBar>(form, "progressBar1").Maximum);
 				form.Show();
 				Suite.Pump(600);
 				Assert.False(form.Visible);

@@ -100,7 +100,7 @@ namespace Suite.Tests
 		/// </summary>
 		public static OdbcConnection Sample(params object[][] more)
 		{
-			OdbcConnection odbc = Db(new object[] { "INSERT INTO Productions VALUES (?, ?, ?)", Root, "Root Production", 0 },
+			object[][] rows = { new object[] { "INSERT INTO Productions VALUES (?, ?, ?)", Root, "Root Production", 0 },
 				new object[] { "INSERT INTO Productions VALUES (?, ?, ?)", Cars, "Cars", 0 },
 				new object[] { "INSERT INTO Productions VALUES (?, ?, ?)", Draft, "Draft", 0 },
 				new object[] { "INSERT INTO Productions VALUES (?, ?, ?)", Wheels, "Wheels", 0 },
@@ -125,10 +125,8 @@ namespace Suite.Tests
 				new object[] { "INSERT INTO PromotionLadders VALUES (?, ?, ?)", "Release", 1, "Draft" },
 				new object[] { "INSERT INTO PromotionLadders VALUES (?, ?, ?)", "Release", 2, "Review" },
 				new object[] { "INSERT INTO PromotionLadders VALUES (?, ?, ?)", "Release", 3, "Final" },
-				new object[] { "INSERT INTO ProductionState VALUES (?, ?, ?)", Cars, "Release", 1 });
-			foreach (object[] row in more)
-				Exec(odbc, (string)row[0], System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Skip(row, 1)));
-			return odbc;
+				new object[] { "INSERT INTO ProductionState VALUES (?, ?, ?)", Cars, "Release", 1 } };
+			return Db(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(rows, more)));
 		}
 
 		/// <summary>An empty folder of that name in the temporary folder.</summary>

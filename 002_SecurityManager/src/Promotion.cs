@@ -122,9 +122,10 @@ namespace SecurityManager
 
 		private void AddEntry(string sID)
 		{
-			DataTable user = Select("SELECT FullName FROM users WHERE SID=?", sID);
-			DataTable group = Select("SELECT GroupName FROM groups WHERE GID=?", sID);
-			string sName = user.Rows.Count > 0 ? user.Rows[0][0].ToString() : group.Rows.Count > 0 ? group.Rows[0][0].ToString() : sID;
+			DataTable names = Select("SELECT FullName FROM users WHERE SID=?", sID);
+			if (names.Rows.Count == 0)
+				names = Select("SELECT GroupName FROM groups WHERE GID=?", sID);
+			string sName = names.Rows.Count > 0 ? names.Rows[0][0].ToString() : sID;
 			listViewAllowed.Items.Add(sName).Tag = sID;
 		}
 
