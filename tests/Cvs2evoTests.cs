@@ -95,6 +95,9 @@ namespace Suite.Tests
 			string finished = Suite.Folder("finished");
 			cvs2evo.cvs2evo form = Go(Repository(), Suite.Folder("checkout"), finished);
 			Thread worker = Suite.Get<Thread>(form, "workerThread");
+			// GO during the export starts no second worker that Cancel would not reach.
+			Suite.Click(form, "GO!");
+			Assert.Same(worker, Suite.Get<Thread>(form, "workerThread"));
 			Suite.PumpUntil(() => Suite.Get<TextBox>(form, "outputTextField").Text.Contains("Exported"));
 			Suite.Click(form, "Cancel");
 			Assert.False(worker.IsAlive);

@@ -62,6 +62,23 @@ namespace Suite.Tests
 		}
 
 		[Fact]
+		public void FinishesAnUpgradeThatStoppedAfterLogHistory()
+		{
+			string file = Database();
+			using (OdbcConnection odbc = new OdbcConnection("Driver=SQLite3;Database=" + file))
+			{
+				odbc.Open();
+				Suite.Exec(odbc, "ALTER TABLE LogHistory ADD COLUMN UserID TEXT(50)");
+				Suite.Exec(odbc, "UPDATE LogHistory SET UserID = User");
+				Suite.Exec(odbc, "ALTER TABLE LogHistory DROP COLUMN User");
+			}
+			Register("Microsoft Access Driver (*.mdb)", file);
+			Assert.StartsWith("Updating database format...", Suite.Run("ModifyDatabase", ""));
+			Assert.Equal("ann", Read(file, "SELECT UserID FROM LogHistory"));
+			Assert.Equal("bob", Read(file, "SELECT UserID FROM ProductionVersionInfo"));
+		}
+
+		[Fact]
 		public void LeavesOtherDriversAloneAndEndsQuietlyWithoutDbq()
 		{
 			string file = Database();

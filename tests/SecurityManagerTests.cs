@@ -58,6 +58,16 @@ namespace Suite.Tests
 			Suite.Click(page, "Add...");
 		}
 
+		/// <summary>Adds the named user or group to a command's entries, starting empty, allows Execute and presses OK.</summary>
+		static void AllowExecute(Form page, string name)
+		{
+			Suite.OnDialog("pelleVio Trigger Manager", choice => Suite.Click(choice, "Remove"));
+			Add(page, name);
+			Select(page, name);
+			Suite.Call(page, "checkReadExAllow_Click", page, EventArgs.Empty);
+			Suite.Click(page, "OK");
+		}
+
 		static void Select(Form page, string name)
 		{
 			foreach (ListViewItem item in Suite.Get<ListView>(page, "listViewProperties").Items)
@@ -67,7 +77,7 @@ namespace Suite.Tests
 		[Fact]
 		public void OpensOnCommittedProductionsAndTheCommandCatalog()
 		{
-			Suite.Sample();
+			Suite.Sample(Suite.SecondNotes);
 			using (ObjectTree tree = Open())
 			{
 				TreeView view = Suite.Get<TreeView>(tree, "treeView1");
@@ -79,8 +89,9 @@ namespace Suite.Tests
 				Assert.Equal("PROMOTE", Node(commands.Nodes, "Promote").Tag);
 				view.SelectedNode = Node(Node(view.Nodes, "\\").Nodes, "Cars");
 				ListView list = Suite.Get<ListView>(tree, "listView1");
-				Assert.Equal(new[] { "notes.txt", "wheel.dwg" }, new[] { list.Items[0].Text, list.Items[1].Text });
-				Assert.Equal(2, list.Items.Count);
+				// Two documents of one name are both listed.
+				Assert.Equal(new[] { "notes.txt", "notes.txt", "wheel.dwg" }, new[] { list.Items[0].Text, list.Items[1].Text, list.Items[2].Text });
+				Assert.Equal(3, list.Items.Count);
 			}
 		}
 
@@ -129,6 +140,17 @@ namespace Suite.Tests
 					Assert.Equal((short)0, Level(odbc, "AllowedPrivileges", Suite.Wheel, Suite.Designers, Suite.Cars));
 					Assert.Equal((short)0x10, Level(odbc, "AllowedPrivileges", Suite.Wheel, Suite.Managers, Suite.Cars));
 					Assert.Equal((short)0x20, Level(odbc, "DeniedPrivileges", Suite.Wheel, Suite.Managers, Suite.Cars));
+					// A row that another user removed meanwhile fails the save, and the user is told.
+					Suite.Exec(odbc, "DELETE FROM AllowedPrivileges WHERE ObjectID=? AND UserOrGroupID=?", Suite.Wheel, Suite.Ann);
+					Suite.Call(page, "checkReadAllow_Click", page, EventArgs.Empty);
+					bool told = false;
+					Suite.OnDialog("Critical Error", box =>
+					{
+						told = true;
+						Suite.Click(box, "OK");
+					});
+					Suite.Click(page, "Apply");
+					Assert.True(told);
 					// Inheriting again, in the same dialog, deletes the object's own settings.
 					Suite.OnDialog("pelleVio Security Manager", confirm => Suite.Click(confirm, "OK"));
 					Suite.Call(page, "checkBoxInherit_Click", page, EventArgs.Empty);
@@ -189,27 +211,22 @@ namespace Suite.Tests
 					Suite.Click(reminder, "OK");
 				};
 				Suite.OnDialog("pelleVio Trigger Manager", remind);
-				Suite.OnDialog("Properties for Commands", page =>
-				{
-					Suite.OnDialog("pelleVio Trigger Manager", choice => Suite.Click(choice, "Remove"));
-					Add(page, "Designers");
-					Select(page, "Designers");
-					Suite.Call(page, "checkReadExAllow_Click", page, EventArgs.Empty);
-					Suite.Click(page, "OK");
-				});
+				Suite.OnDialog("Properties for Commands", page => AllowExecute(page, "Designers"));
 				TreeProperties(tree, commands);
 				Assert.Equal(1, reminders);
 				Assert.Equal((short)0x14, Level(odbc, "AllowedPrivileges", "CHECKIN", Suite.Designers));
 				Assert.Equal((short)0x14, Level(odbc, "AllowedPrivileges", "UP", Suite.Designers));
 				bool[] visible = null;
+				// One command shows only Execute, and keeps its own entries under ALLCONTEXTS.
 				Suite.OnDialog("Properties for Check Out", page =>
 				{
 					visible = new[] { Suite.Get<CheckBox>(page, "checkReadExAllow").Visible, Suite.Get<CheckBox>(page, "checkFullControlAllow").Visible,
 						Suite.Get<CheckBox>(page, "checkReadAllow").Visible };
-					page.Close();
+					AllowExecute(page, "Ann Smith");
 				});
 				TreeProperties(tree, Node(commands.Nodes, "Check Out"));
 				Assert.Equal(new[] { true, false, false }, visible);
+				Assert.Equal((short)0x14, Level(odbc, "AllowedPrivileges", "CHECKOUT", Suite.Ann, "ALLCONTEXTS"));
 				Timer again = Suite.OnDialog("pelleVio Trigger Manager", remind);
 				Suite.OnDialog("Properties for Commands", page => page.Close());
 				TreeProperties(tree, commands);

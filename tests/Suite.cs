@@ -129,6 +129,11 @@ namespace Suite.Tests
 			return Db(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(rows, more)));
 		}
 
+		/// <summary>A second document named notes.txt in Cars.</summary>
+		public static readonly object[][] SecondNotes = { new object[] { "INSERT INTO Documents VALUES (?, ?)", "dddddddd-0000-0000-0000-000000000003", "notes.txt" },
+			new object[] { "INSERT INTO DocumentVersions VALUES (?, ?, ?)", "dddddddd-0000-0000-0000-000000000003", 1, "notes.txt" },
+			new object[] { "INSERT INTO ProductionVersions VALUES (?, ?, ?, ?)", Cars, 0, "dddddddd-0000-0000-0000-000000000003", 1 } };
+
 		/// <summary>An empty folder of that name in the temporary folder.</summary>
 		public static string Folder(string name)
 		{

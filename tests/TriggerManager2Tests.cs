@@ -27,8 +27,11 @@ namespace Suite.Tests
 			return null;
 		}
 
-		/// <summary>Steps through the wizard: an event, then the custom action with program and arguments.</summary>
-		static void Custom(string eventText, bool applyToAll, string program)
+		/// <summary>
+		/// Steps through the wizard: an event, then the custom action with program and arguments,
+		/// and when asked Back to the event and Next to the action again.
+		/// </summary>
+		static void Custom(string eventText, bool applyToAll, string program, bool back = false)
 		{
 			Suite.OnDialog("Trigger Setup Wizard", wizard =>
 			{
@@ -39,6 +42,11 @@ namespace Suite.Tests
 				Suite.Click(wizard, "Next >");
 				Suite.Get<TextBox>(wizard, "actionTextbox").Text = program;
 				Suite.Get<TextBox>(wizard, "paramTextbox").Text = "-v \"x\"";
+				if (back)
+				{
+					Suite.Click(wizard, "< Back");
+					Suite.Click(wizard, "Next >");
+				}
 				Suite.Click(wizard, "Finish");
 			});
 		}
@@ -68,7 +76,7 @@ namespace Suite.Tests
 		[Fact]
 		public void OpensOnCommittedProductionsAndListsEachDocumentOnceUnderItsNewestName()
 		{
-			Suite.Sample();
+			Suite.Sample(Suite.SecondNotes);
 			using (ObjectTree tree = Open())
 			{
 				TreeView view = Suite.Get<TreeView>(tree, "treeView1");
@@ -77,11 +85,13 @@ namespace Suite.Tests
 				Assert.Single(view.Nodes[0].Nodes);
 				view.SelectedNode = Node(tree, "Cars");
 				ListView list = Suite.Get<ListView>(tree, "listView1");
+				// Two documents of one name are both listed.
 				Assert.Equal("notes.txt", list.Items[0].Text);
-				Assert.Equal("wheel.dwg", list.Items[1].Text);
-				Assert.Equal(2, list.Items.Count);
+				Assert.Equal("notes.txt", list.Items[1].Text);
+				Assert.Equal("wheel.dwg", list.Items[2].Text);
+				Assert.Equal(3, list.Items.Count);
 				Assert.Equal(4, list.Items[0].ImageIndex);
-				Assert.Equal(3, list.Items[1].ImageIndex);
+				Assert.Equal(3, list.Items[2].ImageIndex);
 			}
 		}
 
@@ -91,7 +101,7 @@ namespace Suite.Tests
 			Suite.Sample();
 			using (ObjectTree tree = Open())
 			{
-				Custom("Document Checked In", false, "/usr/bin/notify");
+				Custom("Document Checked In", false, "/usr/bin/notify", true);
 				OnDocument(tree, "wheel.dwg");
 				Assert.Equal(Suite.Wheel, Stored("DOCUMENTCMDR/Trigger1/Param1"));
 				Assert.Equal("DocID", Stored("DOCUMENTCMDR/Trigger1/Param1Type"));
@@ -111,7 +121,8 @@ namespace Suite.Tests
 		[Fact]
 		public void EmailNeedsEveryFieldAndPromotionStoresTheLadderAndOneBasedStep()
 		{
-			Suite.Sample();
+			Suite.Sample(new object[] { "INSERT INTO PromotionLadders VALUES (?, ?, ?)", "Hotfix", 1, "Patch" },
+				new object[] { "INSERT INTO ProductionState VALUES (?, ?, ?)", Suite.Cars, "Hotfix", 1 });
 			using (ObjectTree tree = Open())
 			{
 				Suite.OnDialog("Trigger Setup Wizard", wizard =>
@@ -122,10 +133,24 @@ namespace Suite.Tests
 					Suite.Get<ComboBox>(wizard, "actionDropdown").SelectedItem = "email";
 					Suite.Click(wizard, "Next >");
 					ListBox ladders = Suite.Get<ListBox>(wizard, "ladderListbox");
-					Assert.Equal(new object[] { "Release" }, new System.Collections.ArrayList(ladders.Items).ToArray());
-					ladders.SelectedIndex = 0;
+					Assert.Equal(new[] { "Hotfix", "Release" }, System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Cast<string>(ladders.Items), name => name));
 					ListBox stepList = Suite.Get<ListBox>(wizard, "stepListbox");
+					// Another ladder's steps replace the first one's.
+					ladders.SelectedItem = "Hotfix";
+					ladders.SelectedItem = "Release";
 					Assert.Equal(new object[] { "Draft", "Review", "Final" }, new System.Collections.ArrayList(stepList.Items).ToArray());
+					stepList.SelectedIndex = 1;
+					Suite.Click(wizard, "Next >");
+					// Back reloads the ladder page; Back from there leaves the ladder behind, so the
+					// next Back reaches the welcome page.
+					Suite.Click(wizard, "< Back");
+					Assert.Same(Suite.Get<Gui.Wizard.WizardPage>(wizard, "promotionLadderChooser"), steps.Page);
+					Suite.Click(wizard, "< Back");
+					Suite.Click(wizard, "< Back");
+					Assert.Same(Suite.Get<Gui.Wizard.WizardPage>(wizard, "Welcome"), steps.Page);
+					Suite.Click(wizard, "Next >");
+					Suite.Click(wizard, "Next >");
+					ladders.SelectedItem = "Release";
 					stepList.SelectedIndex = 1;
 					Suite.Click(wizard, "Next >");
 					ListBox groups = Suite.Get<ListBox>(wizard, "existingGroupsListbox");
@@ -175,7 +200,8 @@ namespace Suite.Tests
 			Suite.Sample();
 			using (ObjectTree tree = Open())
 			{
-				foreach (string program in new[] { "/bin/one", "/bin/two", "/bin/three" })
+				// The first trigger has no program, so its row has no action columns.
+				foreach (string program in new[] { "", "/bin/two", "/bin/three" })
 				{
 					Custom("Document Checked In", false, program);
 					OnDocument(tree, "wheel.dwg");

@@ -62,12 +62,14 @@ namespace Suite.Tests
 		[Fact]
 		public void FileEventsWriteTheirCommandSubtypesAndFileParameter()
 		{
-			Suite.Sample();
+			Suite.Sample(Suite.SecondNotes);
 			using (ObjectTree tree = Open())
 			{
 				Assert.Equal(new[] { "Check In", "Check Out", "Rename Document" }, Trigger(tree, "wheel.dwg", null, "Check In", "/bin/in"));
 				Trigger(tree, "wheel.dwg", null, "Check Out", "/bin/out");
 				Trigger(tree, "wheel.dwg", null, "Rename Document", "/bin/renamed");
+				// Two documents of one name are both listed.
+				Assert.Equal(3, Suite.Get<ListView>(tree, "listView1").Items.Count);
 				Assert.Equal("2", Stored("DOCUMENTCMDR/Trigger1/SubtypeTrigger"));
 				Assert.Equal("File Name", Stored("DOCUMENTCMDR/Trigger1/Param1Name"));
 				Assert.Equal("DocID", Stored("DOCUMENTCMDR/Trigger1/Param1Type"));

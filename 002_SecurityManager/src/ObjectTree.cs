@@ -145,6 +145,9 @@ namespace SecurityManager
 				{
 					components.Dispose();
 				}
+				// The form's one connection, opened in the constructor unless the store failed.
+				if(_Odbc != null)
+					_Odbc.Close();
 			}
 			base.Dispose( disposing );
 		}
@@ -493,6 +496,7 @@ namespace SecurityManager
                     mutex.WaitOne();
                     _Adapter.SelectCommand = _Command;
                     _Adapter.Fill(_dataset, "Productions");
+                    mutex.ReleaseMutex();
                 }
 			}
 
@@ -565,7 +569,8 @@ namespace SecurityManager
 					ListViewItem item = new ListViewItem(sDosName);
 					item.Tag = (string)dr["ID"];
 					item.ImageIndex = _fileSystemImageList.get_FileIconIndex(sDosName);
-					sl.Add(item.Text, item);
+					// A second document of the same name is keyed by its name and ID, so it is listed too.
+					sl.Add(sl.ContainsKey(item.Text) ? item.Text + item.Tag : item.Text, item);
 				}
 				foreach (DictionaryEntry de in sl)
 				{

@@ -551,6 +551,7 @@ namespace SecurityManager
 				dontshow d = new dontshow();
 				d.ShowDialog();
 				_bShowSession = d.ShowSession;
+				d.Dispose();
 			}
 
 			//Force nothing to inherit a context other than ALLCONTEXTS
@@ -1956,18 +1957,22 @@ namespace SecurityManager
 		{
 			// Every ALLCONTEXTS row for this object is dropped before each save. They come back
 			// only through CopyToAllContexts below, so the all-contexts box, not these rows,
-			// decides what is stored under ALLCONTEXTS.
-			DataView dv = new DataView(_dsAllowed.Tables["Allowed"],"ObjectID='" + _ObjectID + "' AND HashedObjectContext='ALLCONTEXTS'","ObjectID",DataViewRowState.CurrentRows);
-			dv.AllowDelete = true;
-			while(dv.Count>0)
+			// decides what is stored under ALLCONTEXTS. A command keeps them: ALLCONTEXTS is its
+			// own context.
+			if(!_bCommand)
 			{
-				dv.Delete(0);
-			}
-			dv = new DataView(_dsDenied.Tables["Denied"],"ObjectID='" + _ObjectID + "' AND HashedObjectContext='ALLCONTEXTS'","ObjectID",DataViewRowState.CurrentRows);
-			dv.AllowDelete = true;
-			while(dv.Count>0)
-			{
-				dv.Delete(0);
+				DataView dv = new DataView(_dsAllowed.Tables["Allowed"],"ObjectID='" + _ObjectID + "' AND HashedObjectContext='ALLCONTEXTS'","ObjectID",DataViewRowState.CurrentRows);
+				dv.AllowDelete = true;
+				while(dv.Count>0)
+				{
+					dv.Delete(0);
+				}
+				dv = new DataView(_dsDenied.Tables["Denied"],"ObjectID='" + _ObjectID + "' AND HashedObjectContext='ALLCONTEXTS'","ObjectID",DataViewRowState.CurrentRows);
+				dv.AllowDelete = true;
+				while(dv.Count>0)
+				{
+					dv.Delete(0);
+				}
 			}
 
 			// A command builder supplies commands only where the adapter has none. The two
@@ -2044,8 +2049,9 @@ namespace SecurityManager
 				// This runs after the save, so CopyToAllContexts reads the rows just written. The
 				// object's ALLCONTEXTS rows were deleted at the top of this method, so they are
 				// not among the rows it copies. When the box is being cleared (REMOVING), no
-				// ALLCONTEXTS rows are recreated, which leaves them removed.
-				if(_Contexts != Contexts.REMOVING && checkBoxAllContexts.Checked)
+				// ALLCONTEXTS rows are recreated, which leaves them removed. A command's rows
+				// already stand under ALLCONTEXTS.
+				if(!_bCommand && _Contexts != Contexts.REMOVING && checkBoxAllContexts.Checked)
 					CopyToAllContexts(_ObjectID);
 
 				//if copying, copy sub nodes
@@ -2061,8 +2067,9 @@ namespace SecurityManager
 					this.Cursor = c;
 				}
 			}
-			catch(DBConcurrencyException)
+			catch(DBConcurrencyException DE)
 			{
+				System.Windows.Forms.MessageBox.Show(this,string.Format("The following error occurred during the database operation:\n\n{0}\n\nThe operation did not complete.",DE.Message),"Critical Error");
 			}
 
 			RefreshDataSets();

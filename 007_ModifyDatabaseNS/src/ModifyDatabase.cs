@@ -30,12 +30,18 @@ namespace ModifyDatabaseNS
 					// methods, which all connect with it.
 					setDbqPath();
                     
-					if(!isUpdated())
+					// Each table is checked on its own, so an update that stopped after LogHistory
+					// goes on with ProductionVersionInfo.
+					bool bLogHistoryUpdated = isUpdated("LogHistory");
+					bool bVersionInfoUpdated = isUpdated("ProductionVersionInfo");
+					if(!bLogHistoryUpdated || !bVersionInfoUpdated)
 					{
 						Console.WriteLine("Updating database format...\n\n");
 
-						LH_modifyTable();
-						PVI_modifyTable();
+						if(!bLogHistoryUpdated)
+							LH_modifyTable();
+						if(!bVersionInfoUpdated)
+							PVI_modifyTable();
 
 						Console.WriteLine("Updating is successful. Database is now current.\n\n");
 					}
@@ -57,28 +63,34 @@ namespace ModifyDatabaseNS
 		}
 
 		/// <summary>
-		/// Column names come from the reader's schema, so this also works on an empty LogHistory.
+		/// Column names come from the reader's schema, so this also works on an empty table.
 		/// </summary>
-		private static bool isUpdated()
+		private static bool isUpdated(string table)
 		{
-			// tests for the presence of the UserID column in LogHistory.
-			string queryString = "SELECT * FROM LogHistory";
+			// tests for the presence of the UserID column in the table.
+			string queryString = "SELECT * FROM " + table;
 			OdbcConnection myConnection = new OdbcConnection(dsString);
 			myConnection.Open();
-			OdbcCommand cmdSelect = new OdbcCommand(queryString, myConnection);
-			OdbcDataReader reader = cmdSelect.ExecuteReader();
-			reader.Read();
-			for(int i = 1; i < reader.FieldCount; i++) // ignore LogID
+			try
 			{
-				if(reader.GetName(i).Equals("UserID"))
+				OdbcCommand cmdSelect = new OdbcCommand(queryString, myConnection);
+				OdbcDataReader reader = cmdSelect.ExecuteReader();
+				reader.Read();
+				for(int i = 1; i < reader.FieldCount; i++) // ignore the first column, LogID or ProdID
 				{
-					myConnection.Close();
-					return true;
+					if(reader.GetName(i).Equals("UserID"))
+					{
+						return true;
+					}
 				}
-			}
 
-			myConnection.Close();
-			return false;
+				return false;
+			}
+			finally
+			{
+				// Closing the connection closes its command and reader too.
+				myConnection.Close();
+			}
 		}
 
 		private static void setDbqPath()
@@ -99,11 +111,16 @@ namespace ModifyDatabaseNS
 
 			// Order matters: the copy needs UserID to exist, and User can only be dropped after
 			// its values are copied, or they are lost.
-			executeNonQueryCommand(createUserCol, myConnection);
-			executeNonQueryCommand(fillColFromOldCol, myConnection);
-			executeNonQueryCommand(dropUserCol, myConnection);
-
-			myConnection.Close();
+			try
+			{
+				executeNonQueryCommand(createUserCol, myConnection);
+				executeNonQueryCommand(fillColFromOldCol, myConnection);
+				executeNonQueryCommand(dropUserCol, myConnection);
+			}
+			finally
+			{
+				myConnection.Close();
+			}
 		}
 
 		private static void PVI_modifyTable()
@@ -117,11 +134,16 @@ namespace ModifyDatabaseNS
 			myConnection.Open();
 
 			// Same add, copy, drop order as in LH_modifyTable.
-			executeNonQueryCommand(createUserCol, myConnection);
-			executeNonQueryCommand(fillColFromOldCol, myConnection);
-			executeNonQueryCommand(dropUserCol, myConnection);
-
-			myConnection.Close();
+			try
+			{
+				executeNonQueryCommand(createUserCol, myConnection);
+				executeNonQueryCommand(fillColFromOldCol, myConnection);
+				executeNonQueryCommand(dropUserCol, myConnection);
+			}
+			finally
+			{
+				myConnection.Close();
+			}
 		}
 
 
@@ -138,8 +160,8 @@ namespace ModifyDatabaseNS
 				DSN_LOC_IN_REGISTRY, DATASOURCE_NAME);
 
 			// Exact, case-sensitive match on the driver name registered for the data source; any
-			// other driver leaves the database untouched.
-			return val.Equals(desiredVal);
+			// other driver, or none, leaves the database untouched.
+			return desiredVal.Equals(val);
 		}
 		public static string getDBQPath()
 		{
@@ -194,7 +216,8 @@ namespace ModifyDatabaseNS
 			}
 
 			// Walks the path one backslash-separated segment at a time; empty segments are
-			// skipped, so the trailing backslash in DSN_LOC_IN_REGISTRY adds no extra level.
+			// skipped, so the trailing backslash in DSN_LOC_IN_REGISTRY adds no extra level. A
+			// missing key ends the walk with null, and each key passed on the way is closed.
 			do
 			{
 				index = complexKeyStr.IndexOf("\\", keyStart);
@@ -207,9 +230,12 @@ namespace ModifyDatabaseNS
 				{
 					subKeyStr = complexKeyStr.Substring(keyStart);
 				}
-				if(!subKeyStr.Equals(String.Empty))
+				if(!subKeyStr.Equals(String.Empty) && locus != null)
 				{
+					RegistryKey parent = locus;
 					locus = locus.OpenSubKey(subKeyStr, writable);
+					if(parent != baseKey)
+						parent.Close();
 				}
 			}while(index != -1);
 

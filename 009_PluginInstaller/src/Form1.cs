@@ -70,9 +70,11 @@ namespace PluginInstaller
 						this.checkBoxPhotoshop.Text = "Adobe Photoshop " + sVer;
 						// An empty name reads the key's default value.
 						m_sPhotoshopPath = rkPluginPath.GetValue("").ToString();
+						rkPluginPath.Close();
 						break;
 					}
 				}
+				rk.Close();
 			}
 			this.checkBoxPhotoshop.Enabled = m_bHasPhotoshop;
 
@@ -93,9 +95,11 @@ namespace PluginInstaller
 						this.checkBoxMaya.Text = "Alias Maya " + sVer;
 						// A location of C:\X gives C:\X\bin\Plug-Ins.
 						m_sMayaPath = System.IO.Path.Combine(rkMayaPath.GetValue("MAYA_INSTALL_LOCATION").ToString(), "bin\\Plug-Ins");
+						rkMayaPath.Close();
 						break;
 					}
 				}
+				rkMaya.Close();
 			}
 			this.checkBoxMaya.Enabled = m_bHasMaya;
 

@@ -165,144 +165,151 @@ namespace CSSvrMgr
 			
 			
 			conn.Open();
-
-			DataSet dsLog = new DataSet();
-			OdbcDataAdapter daLog =  new OdbcDataAdapter("SELECT * FROM LogHistory", conn);
-			daLog.Fill(dsLog, "RawLog");
+			try
+			{
+				DataSet dsLog = new DataSet();
+				OdbcDataAdapter daLog =  new OdbcDataAdapter("SELECT * FROM LogHistory", conn);
+				daLog.Fill(dsLog, "RawLog");
 			
 			
-			DataTable dtLog = new DataTable("Log");
-			DataGridTableStyle dstLog = new DataGridTableStyle();
-			dstLog.MappingName = "Log";
-			// The header text and width are chosen here. Other columns keep their own name and a
-			// width of 64.
-			foreach (DataColumn dc in dsLog.Tables[0].Columns)
-			{
-				string colText = "Text";
-				int colWidth = 64;
-				switch(dc.ColumnName)
-				{
-					case "TimeCreated":
-						colText = "Event Time";
-						colWidth = 140;
-						break;
-					case "ObjectID":
-						colText = "Event Object";
-						colWidth = 128;
-						break;
-					case "ChildID":
-						colText = "Child Object";
-						colWidth = 128;
-						break;
-					case "Action":
-						colText = "Event";
-						colWidth = 64;
-						break;
-					case "ErrorCode":
-						colText = "Error";
-						colWidth = 40;
-						break;
-					default:
-						colText = dc.ColumnName;
-						break;
-				}
-
-				// These columns get no display column. Their values are still read per row to pick
-				// the ID type and the version suffix.
-				switch(dc.ColumnName)
-				{
-					case "ObjectType":
-					case "ChildType":
-					case "Computer":
-					case "ObjectVersion":
-					case "ChildVersion":
-						break;
-					default:
-						DataColumn dcNew = new DataColumn(dc.ColumnName, dc.DataType);
-						dtLog.Columns.Add(dcNew);
-						DataGridTextBoxColumn textBoxColumn = new DataGridTextBoxColumn();
-						textBoxColumn.MappingName = dc.ColumnName;
-						textBoxColumn.HeaderText = colText;
-						textBoxColumn.Width = colWidth;
-						dstLog.GridColumnStyles.Add(textBoxColumn);
-						break;
-				}
-			}
-			dataGridLog.TableStyles.Add(dstLog);
-			foreach (DataRow drow in dsLog.Tables[0].Rows)
-			{
-				DataRow dNewRow = dtLog.NewRow();
-				// Holds the type from the last ObjectType or ChildType read in this row: "1" means
-				// production, "0" means document, and "-1" means none has been seen yet. It only
-				// takes effect if the type column comes before its ID column in the SELECT *
-				// column order.
-				string lsIDtype = "-1";
+				DataTable dtLog = new DataTable("Log");
+				DataGridTableStyle dstLog = new DataGridTableStyle();
+				dstLog.MappingName = "Log";
+				// The header text and width are chosen here. Other columns keep their own name and a
+				// width of 64.
 				foreach (DataColumn dc in dsLog.Tables[0].Columns)
 				{
-					object ooIndex = LogColumnIndex.ColumnIndexMap[dc.ColumnName];
-					int liIndex = (ooIndex == null) ? -1 : (int)ooIndex;
-					switch (liIndex)
+					string colText = "Text";
+					int colWidth = 64;
+					switch(dc.ColumnName)
 					{
-						case 0: // ObjectType
-						case 1: // ChildType
-							lsIDtype = drow[dc].ToString();
+						case "TimeCreated":
+							colText = "Event Time";
+							colWidth = 140;
 							break;
-						case 2: // User
-							dNewRow["User"] = EVOdatabase.GetUserName(conn, drow[dc].ToString());
+						case "ObjectID":
+							colText = "Event Object";
+							colWidth = 128;
 							break;
-						case 3: // ObjectID
-						case 4: // ChildID
-							// Pairs each ID with its own version: ObjectID with ObjectVersion,
-							// ChildID with ChildVersion.
-							string lsVersion = "ObjectVersion";
-							if (dc.ColumnName == "ChildID")
-								lsVersion = "ChildVersion";
-							if (lsIDtype == "1")
-							{
-								string lsName = EVOdatabase.GetProductionName(conn, drow[dc].ToString());
-								if (lsName != "<None>")
-									lsName += "- v " + drow[lsVersion].ToString();
-								dNewRow[dc.ColumnName] = lsName;
-							}
-							else if (lsIDtype == "0")
-							{
-								string lsName = EVOdatabase.GetFileName(conn, drow[dc].ToString());
-								if (lsName != "<None>")
-									lsName += "- v " + drow[lsVersion].ToString();
-								dNewRow[dc.ColumnName] = lsName;
-							}
-							else if (lsIDtype == "-1" && drow[dc].ToString().Length == 36)
-							{
-								string lsName = EVOdatabase.GetFileName(conn, drow[dc].ToString());
-								if (lsName == "<None>")
-									lsName = EVOdatabase.GetProductionName(conn, drow[dc].ToString());
-								if (lsName != "<None>")
-									dNewRow[dc.ColumnName] = lsName;
-								else
-									dNewRow[dc.ColumnName] = drow[dc];
-							}
-							else
-								dNewRow[dc.ColumnName] = drow[dc];
+						case "ChildID":
+							colText = "Child Object";
+							colWidth = 128;
 							break;
-						case 5: // TimeCreated
-							dNewRow[dc.ColumnName] = EVOpropertyManager.EVOserverDateToDisplayDate(drow[dc].ToString());
+						case "Action":
+							colText = "Event";
+							colWidth = 64;
 							break;
-						case 6: // Computer
-						case 7: // ObjectVersion
-						case 8: // ChildVersion
+						case "ErrorCode":
+							colText = "Error";
+							colWidth = 40;
 							break;
 						default:
-							dNewRow[dc.ColumnName] = drow[dc];
+							colText = dc.ColumnName;
+							break;
+					}
+
+					// These columns get no display column. Their values are still read per row to pick
+					// the ID type and the version suffix.
+					switch(dc.ColumnName)
+					{
+						case "ObjectType":
+						case "ChildType":
+						case "Computer":
+						case "ObjectVersion":
+						case "ChildVersion":
+							break;
+						default:
+							DataColumn dcNew = new DataColumn(dc.ColumnName, dc.DataType);
+							dtLog.Columns.Add(dcNew);
+							DataGridTextBoxColumn textBoxColumn = new DataGridTextBoxColumn();
+							textBoxColumn.MappingName = dc.ColumnName;
+							textBoxColumn.HeaderText = colText;
+							textBoxColumn.Width = colWidth;
+							dstLog.GridColumnStyles.Add(textBoxColumn);
 							break;
 					}
 				}
-				dtLog.Rows.Add(dNewRow);
+				dataGridLog.TableStyles.Add(dstLog);
+				foreach (DataRow drow in dsLog.Tables[0].Rows)
+				{
+					DataRow dNewRow = dtLog.NewRow();
+					// Holds the type from the last ObjectType or ChildType read in this row: "1" means
+					// production, "0" means document, and "-1" means none has been seen yet. It only
+					// takes effect if the type column comes before its ID column in the SELECT *
+					// column order.
+					string lsIDtype = "-1";
+					foreach (DataColumn dc in dsLog.Tables[0].Columns)
+					{
+						object ooIndex = LogColumnIndex.ColumnIndexMap[dc.ColumnName];
+						int liIndex = (ooIndex == null) ? -1 : (int)ooIndex;
+						switch (liIndex)
+						{
+							case 0: // ObjectType
+							case 1: // ChildType
+								lsIDtype = drow[dc].ToString();
+								break;
+							case 2: // User
+								dNewRow["User"] = EVOdatabase.GetUserName(conn, drow[dc].ToString());
+								break;
+							case 3: // ObjectID
+							case 4: // ChildID
+								// Pairs each ID with its own version: ObjectID with ObjectVersion,
+								// ChildID with ChildVersion.
+								string lsVersion = "ObjectVersion";
+								if (dc.ColumnName == "ChildID")
+									lsVersion = "ChildVersion";
+								if (lsIDtype == "1")
+								{
+									string lsName = EVOdatabase.GetProductionName(conn, drow[dc].ToString());
+									if (lsName != "<None>")
+										lsName += "- v " + drow[lsVersion].ToString();
+									dNewRow[dc.ColumnName] = lsName;
+								}
+								else if (lsIDtype == "0")
+								{
+									string lsName = EVOdatabase.GetFileName(conn, drow[dc].ToString());
+									if (lsName != "<None>")
+										lsName += "- v " + drow[lsVersion].ToString();
+									dNewRow[dc.ColumnName] = lsName;
+								}
+								else if (lsIDtype == "-1" && drow[dc].ToString().Length == 36)
+								{
+									string lsName = EVOdatabase.GetFileName(conn, drow[dc].ToString());
+									if (lsName == "<None>")
+										lsName = EVOdatabase.GetProductionName(conn, drow[dc].ToString());
+									if (lsName != "<None>")
+										dNewRow[dc.ColumnName] = lsName;
+									else
+										dNewRow[dc.ColumnName] = drow[dc];
+								}
+								else
+									dNewRow[dc.ColumnName] = drow[dc];
+								break;
+							case 5: // TimeCreated
+								dNewRow[dc.ColumnName] = EVOpropertyManager.EVOserverDateToDisplayDate(drow[dc].ToString());
+								break;
+							case 6: // Computer
+							case 7: // ObjectVersion
+							case 8: // ChildVersion
+								break;
+							default:
+								dNewRow[dc.ColumnName] = drow[dc];
+								break;
+						}
+					}
+					dtLog.Rows.Add(dNewRow);
+				}
+				DataSet dsNew = new DataSet();
+				dsNew.Tables.Add(dtLog);
+				// Binds to the "Log" table so that the table style with MappingName "Log" applies.
+				dataGridLog.DataSource = dsNew.Tables["Log"];
+				return true;
 			}
-			DataSet dsNew = new DataSet();
-			dsNew.Tables.Add(dtLog);
-			// Binds to the "Log" table so that the table style with MappingName "Log" applies.
-			dataGridLog.DataSource = dsNew.Tables["Log"];
-			return true;
+			finally
+			{
+				// The lookups use this connection, so it is closed once the table is filled or fails.
+				conn.Close();
+			}
 		}
 
 		private void button2_Click(object sender, System.EventArgs e)

@@ -51,13 +51,14 @@ namespace CSSvrMgr
 		/// <summary>
 		/// The delay is in minutes and is converted to 100 ms ticks, 600 per minute. For example,
 		/// 1.5 minutes gives 900 ticks and a bar maximum of 1100, which leaves 200 ticks of
-		/// progress for the stop itself.
+		/// progress for the stop itself. A part of a tick counts as a whole one, so the countdown
+		/// reaches 0.
 		/// </summary>
 		public decimal ShutdownDelay
 		{
 			set
 			{
-				_dDelay = value * 600;
+				_dDelay = Math.Ceiling(value * 600);
 				timerShutdown.Interval = 100;
 				timerShutdown.Start();
 				progressBar1.Maximum = (int)_dDelay + 200;

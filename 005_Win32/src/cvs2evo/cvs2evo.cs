@@ -258,6 +258,10 @@ namespace cvs2evo
 
 		private void goButton_Click(object sender, System.EventArgs e)
 		{
+			// An export still running is not started again, so its worker stays the one Cancel
+			// stops.
+			if ( workerThread != null && workerThread.IsAlive )
+				return;
 			// Fields are copied into the bridge before the worker starts, so the worker reads the
 			// values present at the click.
 			cvsBridge.CVSRoot = cvsRootTextbox.Text;
@@ -328,6 +332,15 @@ namespace cvs2evo
 			// The worker is stopped before the form closes, so it does not outlive the window.
 			StopThread();
 			this.Close ();
+		}
+
+		/// <summary>
+		/// The close box stops the worker as Cancel does.
+		/// </summary>
+		protected override void OnClosing(CancelEventArgs e)
+		{
+			StopThread();
+			base.OnClosing(e);
 		}
 
 		private void checkoutLocationBrowse_Click(object sender, System.EventArgs e)

@@ -140,6 +140,9 @@ namespace TriggerManager
             {
                 components.Dispose();
             }
+            // The connection opened in Initialize.
+            if (disposing && _Odbc != null)
+                _Odbc.Close();
             base.Dispose(disposing);
         }
 
@@ -375,13 +378,14 @@ namespace TriggerManager
 		private void comboEventType_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
             // Each event name opens its own modal setup dialog that shares this form's connection,
-            // adapter and command. Names not listed here do nothing.
+            // adapter and command, and is disposed once closed. Names not listed here do nothing.
             switch ((string)comboEventType.SelectedItem)
             {
                 case "Promotion":
                     {
                         AddTriggerPromotionLadder addTrigger = new AddTriggerPromotionLadder(_ObjectTree, _sObjectID, _Odbc, _Adapter, _Command);
                         addTrigger.ShowDialog();
+                        addTrigger.Dispose();
 
                         break;
                     }
@@ -389,6 +393,7 @@ namespace TriggerManager
                     {
                         AddTriggerCheckIn addTrigger = new AddTriggerCheckIn(_ObjectTree, _sObjectID, _Odbc, _Adapter, _Command);
                         addTrigger.ShowDialog();
+                        addTrigger.Dispose();
 
                         break;
                     }
@@ -396,6 +401,7 @@ namespace TriggerManager
                     {
                         AddTriggerCheckOut addTrigger = new AddTriggerCheckOut(_ObjectTree, _sObjectID, _Odbc, _Adapter, _Command);
                         addTrigger.ShowDialog();
+                        addTrigger.Dispose();
 
                         break;
                     }
@@ -403,6 +409,7 @@ namespace TriggerManager
                     {
                         AddTriggerAddObjectToProduction addTrigger = new AddTriggerAddObjectToProduction(_ObjectTree, _sObjectID, _Odbc, _Adapter, _Command);
                         addTrigger.ShowDialog();
+                        addTrigger.Dispose();
 
                         break;
                     }
@@ -410,6 +417,7 @@ namespace TriggerManager
                     {
                         AddTriggerRemoveObjectFromProduction addTrigger = new AddTriggerRemoveObjectFromProduction(_ObjectTree, _sObjectID, _Odbc, _Adapter, _Command);
                         addTrigger.ShowDialog();
+                        addTrigger.Dispose();
 
                         break;
                     }
@@ -417,6 +425,7 @@ namespace TriggerManager
                     {
                         AddTriggerCreateDocument addTrigger = new AddTriggerCreateDocument(_ObjectTree, _sObjectID, _Odbc, _Adapter, _Command);
                         addTrigger.ShowDialog();
+                        addTrigger.Dispose();
 
                         break;
                     }
@@ -424,6 +433,7 @@ namespace TriggerManager
                     {
                         AddTriggerCreateProduction addTrigger = new AddTriggerCreateProduction(_ObjectTree, _sObjectID, _Odbc, _Adapter, _Command);
                         addTrigger.ShowDialog();
+                        addTrigger.Dispose();
 
                         break;
                     }
@@ -431,6 +441,7 @@ namespace TriggerManager
                     {
                         AddTriggerRenameDocument addTrigger = new AddTriggerRenameDocument(_ObjectTree, _sObjectID, _Odbc, _Adapter, _Command);
                         addTrigger.ShowDialog();
+                        addTrigger.Dispose();
 
                         break;
                     }
@@ -438,6 +449,7 @@ namespace TriggerManager
                     {
                         AddTriggerRenameProduction addTrigger = new AddTriggerRenameProduction(_ObjectTree, _sObjectID, _Odbc, _Adapter, _Command);
                         addTrigger.ShowDialog();
+                        addTrigger.Dispose();
 
                         break;
                     }
@@ -445,6 +457,7 @@ namespace TriggerManager
                     {
                         AddTriggerObliterateDocument addTrigger = new AddTriggerObliterateDocument(_ObjectTree, _sObjectID, _Odbc, _Adapter, _Command);
                         addTrigger.ShowDialog();
+                        addTrigger.Dispose();
 
                         break;
                     }
@@ -462,7 +475,8 @@ namespace TriggerManager
             comboPromotionSteps.Items.Clear();
 
             DataSet dsSteps = new DataSet();
-            OdbcDataAdapter aSteps = new OdbcDataAdapter("SELECT StepName FROM PromotionLadders ORDER BY Step", _Odbc);
+            OdbcDataAdapter aSteps = new OdbcDataAdapter("SELECT StepName FROM PromotionLadders WHERE LadderName=? ORDER BY Step", _Odbc);
+            aSteps.SelectCommand.Parameters.Add(new OdbcParameter("LadderName", (string)comboPromotionLadders.SelectedItem ?? ""));
             aSteps.Fill(dsSteps, "Steps");
             foreach (DataRow row in dsSteps.Tables["Steps"].Rows)
             {

@@ -149,6 +149,7 @@ namespace TriggerManager
         }
 
         //Get the columns that should be displayed in what context. ObjectType is based on Event.
+        //An event not in the list has none.
         public String[] GetColumns(String tsEventName)
         {
             int i = 0;
@@ -160,7 +161,7 @@ namespace TriggerManager
                 }
                 i++;
             }
-            return _Columns[i];
+            return new String[0];
         }
     }
 }

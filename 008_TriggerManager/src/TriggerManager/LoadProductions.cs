@@ -27,9 +27,9 @@ namespace TriggerManager
 			}
 
 			// The form may still be creating its handle, so it is disabled on its own thread once that
-			// is done; a form disabled meanwhile stays disabled to the mouse under Mono.
-			_ObjectTree.EndInvoke(_ObjectTree.BeginInvoke(new MethodInvoker(delegate { _ObjectTree.Enabled = false; })));
-			_ObjectTree.SuspendLayout();
+			// is done; a form disabled meanwhile stays disabled to the mouse under Mono. Its layout is
+			// suspended there too, as the form belongs to that thread.
+			_ObjectTree.EndInvoke(_ObjectTree.BeginInvoke(new MethodInvoker(delegate { _ObjectTree.Enabled = false; _ObjectTree.SuspendLayout(); })));
 
 			Progress ProgressForm = new Progress();
 			ProgressForm.CreateControl();

@@ -107,6 +107,9 @@ namespace TriggerManager
 			{
 				if(components != null)
 					components.Dispose();
+				// The form's one connection, opened in the constructor unless the store failed.
+				if(_Odbc != null)
+					_Odbc.Close();
 			}
 			base.Dispose( disposing );
 		}
@@ -237,6 +240,7 @@ namespace TriggerManager
 					// change it.
 					_Adapter.SelectCommand = _Command;
 					_Adapter.Fill(dsProductions, "Productions");
+					RootProductionMutex.ReleaseMutex();
 				}
 			}
 
@@ -295,8 +299,8 @@ namespace TriggerManager
 
 				Cursor.Current = cOldCursor;
 
-				// SortedList orders the items by name. Two documents with the same name make Add
-				// throw.
+				// SortedList orders the items by name. A second document of the same name is keyed by
+				// its name and ID, so it is listed too.
 				System.Collections.SortedList sList = new System.Collections.SortedList();
 				foreach (DataRow dr in dsFiles.Tables["Files"].Rows)
 				{
@@ -305,7 +309,7 @@ namespace TriggerManager
 					lvItem.Tag = (string) dr["ID"];
 					lvItem.ImageIndex = _fileSystemImageList.get_FileIconIndex(FileName);
 
-					sList.Add(lvItem.Text,lvItem);
+					sList.Add(sList.ContainsKey(lvItem.Text) ? lvItem.Text + lvItem.Tag : lvItem.Text, lvItem);
 				}
 
 				IDictionaryEnumerator myEnumerator = sList.GetEnumerator();
@@ -421,6 +425,7 @@ namespace TriggerManager
             
 			EP.Initialize();
 			EP.ShowDialog();
+			EP.Dispose();
 		}
 
 		/// <summary>
@@ -442,6 +447,7 @@ namespace TriggerManager
 			
 			EP.Initialize();
 			EP.ShowDialog();
+			EP.Dispose();
 		}
 
 		private void listView1_DoubleClick(object sender, System.EventArgs e)

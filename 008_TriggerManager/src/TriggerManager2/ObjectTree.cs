@@ -228,6 +228,9 @@ namespace TriggerManager2
 				{
 					components.Dispose();
 				}
+				// The form's one connection, opened in the constructor unless the store failed.
+				if(_Odbc != null)
+					_Odbc.Close();
 			}
 			base.Dispose( disposing );
 		}
@@ -360,6 +363,7 @@ namespace TriggerManager2
 					mutex.WaitOne(); // this will lock us out until the other instance of our app finishes and releases the mutex
 					_Adapter.SelectCommand = _Command;
 					_Adapter.Fill( ds, "Productions" );
+					mutex.ReleaseMutex();
 				}
 			}
 
@@ -435,9 +439,9 @@ namespace TriggerManager2
 					ListViewItem li = new ListViewItem(strFileName);
 					li.Tag = (string)row["ID"];
 					li.ImageIndex = _fileSystemImageList.get_FileIconIndex(strFileName);
-					// SortedList orders the items by file name. Add throws on a duplicate key, so
-					// two files with the same name in one production raise an exception here.
-					sortedListView.Add(li.Text, li);
+					// SortedList orders the items by file name. A second file of the same name is
+					// keyed by its name and ID, so it is listed too.
+					sortedListView.Add(sortedListView.ContainsKey(li.Text) ? li.Text + li.Tag : li.Text, li);
 				}
 
 				IDictionaryEnumerator en = sortedListView.GetEnumerator();
@@ -635,9 +639,9 @@ namespace TriggerManager2
  			while( _ObjectTree.IsHandleCreated == false ) { System.Threading.Thread.Sleep( 1 ); }
 
 			// The form may still be creating its handle, so it is disabled on its own thread once that
-			// is done; a form disabled meanwhile stays disabled to the mouse under Mono.
-			_ObjectTree.EndInvoke(_ObjectTree.BeginInvoke(new MethodInvoker(delegate { _ObjectTree.Enabled = false; })));
-			_ObjectTree.SuspendLayout();
+			// is done; a form disabled meanwhile stays disabled to the mouse under Mono. Its layout is
+			// suspended there too, as the form belongs to that thread.
+			_ObjectTree.EndInvoke(_ObjectTree.BeginInvoke(new MethodInvoker(delegate { _ObjectTree.Enabled = false; _ObjectTree.SuspendLayout(); })));
 			Progress p = new Progress();
 			p.CreateControl();
 			p.Show();

@@ -74,16 +74,22 @@ namespace TriggerManager2
 			string dsn = "DSN=" + this.GetProperty("GlobalProperties/DatabaseParameters/DSN","pelleVioDS");
 			OdbcConnection conn = new OdbcConnection(dsn);
 			conn.Open();
-			OdbcDataAdapter da = new OdbcDataAdapter("select * from groups", conn);
-			DataSet dataset = new DataSet();
-			da.Fill(dataset,"Groups");
-			string [] groups = new string[dataset.Tables[0].Rows.Count];
-			for(int ii = 0; ii < groups.Length;ii++)
+			try
 			{
-				groups[ii] = (string)dataset.Tables[0].Rows[ii]["GroupName"];
+				OdbcDataAdapter da = new OdbcDataAdapter("select * from groups", conn);
+				DataSet dataset = new DataSet();
+				da.Fill(dataset,"Groups");
+				string [] groups = new string[dataset.Tables[0].Rows.Count];
+				for(int ii = 0; ii < groups.Length;ii++)
+				{
+					groups[ii] = (string)dataset.Tables[0].Rows[ii]["GroupName"];
+				}
+				return groups;
 			}
-			conn.Close();
-			return groups;
+			finally
+			{
+				conn.Close();
+			}
 		
 		}
 		public string [] getSteps(string ladderName)
@@ -707,7 +713,7 @@ namespace TriggerManager2
 			{
 				lastnumberInUse = lastnumberInUse + 1;
 				slot = String.Format("Trigger{0}",lastnumberInUse);
-				string  retValue ="";
+				string  retValue = new string('\0', 256);
 				string key = String.Format("Events/byCommand/{0}/{1}/Action/Type", command, slot);
 				if (pm.GetProperty(path, key, ref retValue, false)!=null &&retValue.Length >0)
 				{

@@ -1053,7 +1053,8 @@ namespace TriggerManager2
 		/// <summary>
 		/// Mirrors the Next routing when going Back, so that the hidden routing pages
 		/// (typeSelector, actionSelector) are never shown. A non-null PromotionLadder means the
-		/// user went through the ladder page, so Back returns there and reloads its lists.
+		/// user went through the ladder page, so Back returns there and reloads its lists; Back
+		/// from the ladder page leaves the ladder behind.
 		/// </summary>
 		private void trigWiz_CloseFromBack(object sender, Gui.Wizard.PageEventArgs e)
 		{
@@ -1068,6 +1069,7 @@ namespace TriggerManager2
 					if(e.Page == typeSelector)
 					{
 						e.Page = selectTypeAndAction;
+						trigger.PromotionLadder = null;
 					}
 					else
 					{
@@ -1179,6 +1181,10 @@ namespace TriggerManager2
 					default:
 						e.Page = actionCustom;
 						actionCustom.IsFinishPage = true;
+						// Back cleared the trigger's action for the email form; the page's boxes
+						// still hold the custom one.
+						trigger.Action = actionTextbox.Text;
+						trigger.ActionParameters = paramTextbox.Text;
 						break;
 				}
 			}
@@ -1329,13 +1335,15 @@ namespace TriggerManager2
 		}
 
 		/// <summary>
-		/// Steps are appended without clearing, so picking a different ladder adds its steps to the
-		/// ones already listed; callers rely on clearPromotions before re-entry.
+		/// The chosen ladder's steps replace those listed. Clearing the list leaves no selection,
+		/// and then nothing is looked up.
 		/// </summary>
 		private void ladderListbox_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			// SelectedItem is null when the selection is cleared, which makes ToString throw here.
+			if(ladderListbox.SelectedItem == null)
+				return;
 			string[] steps = pm.getSteps(ladderListbox.SelectedItem.ToString());
+			stepListbox.Items.Clear();
 			stepListbox.Items.AddRange(steps);
 			trigger.PromotionLadder = ladderListbox.SelectedItem.ToString();
 			
@@ -1343,6 +1351,8 @@ namespace TriggerManager2
 
 		private void stepListbox_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
+			if(stepListbox.SelectedItem == null)
+				return;
 			trigger.PromotionStep = stepListbox.SelectedItem.ToString();
 			trigger.PromotionStepIndex = stepListbox.SelectedIndex;
 		}

@@ -203,7 +203,7 @@ namespace TriggerManager2
                 tsNumberedTrigger = "Trigger" + tnCount;
                 // For example "Events/byCommand/<event id>/Trigger3/SubtypeTrigger".
                 tsPropertyName = "Events/byCommand/" + tsCurrentEventID + "/" + tsNumberedTrigger + "/SubtypeTrigger";
-                tsValue="";
+                tsValue=new string('\0', 256);
                 pm.GetProperty(Trigger.GetEventsXmlFilePath(), tsPropertyName, ref tsValue, false);
                 if ( tsValue.Length>0 )
                 {
@@ -508,7 +508,7 @@ namespace TriggerManager2
 
                 // actions
             tsProperty = "Events/byCommand/" + tfEditTrigger.EventCommand + "/" + tsNumberedTrigger + "/" + "Action/Custom";
-            tmpStr = "";
+            tmpStr = new string('\0', 256);
             pm.GetProperty(Trigger.GetEventsXmlFilePath(), tsProperty, ref tmpStr, false);
 
                 // number
@@ -531,14 +531,15 @@ namespace TriggerManager2
         }
 
         /// <summary>
-        /// Column position equals subitem position. Returns "" when no column has this header text.
+        /// Column position equals subitem position. Returns "" when no column has this header text,
+        /// or the row has no value in it, as a trigger without a custom action.
         /// </summary>
         private string GetColumnForTrigger(string tsColumnName, int tnIndex)
         {
 
             for ( int nCount = 0; nCount < listViewTriggers.Columns.Count; nCount++ )
             {
-                if ( listViewTriggers.Columns[nCount].Text == tsColumnName )
+                if ( listViewTriggers.Columns[nCount].Text == tsColumnName && nCount < listViewTriggers.Items[tnIndex].SubItems.Count )
                 {
                     return(listViewTriggers.Items[tnIndex].SubItems[nCount].Text);
                 }
