@@ -7,13 +7,13 @@ namespace dbconv
     internal class VSSFileCollection : ICollection
     {
         /// <summary>
-        /// Starts with room for 16 entries. _capacity is the next write slot, not the array length;
-        /// _size is the number of stored files.
+        /// Starts with room for 16 entries. _tail is the next write slot; _size is the number of
+        /// stored files.
         /// </summary>
         public VSSFileCollection()
         {
             this._array = new VSSFile[16];
-            this._capacity = 0;
+            this._tail = 0;
             this._size = 0;
         }
 
@@ -64,36 +64,36 @@ namespace dbconv
             if (this._size == this._array.Length)
             {
                 int num = this._array.Length*2;
-                if (num < this._array.Length + 4)
+                if (num < this._array.Length + _MinimumGrow)
                 {
-                    num = this._array.Length + 4;
+                    num = this._array.Length + _MinimumGrow;
                 }
                 this.SetCapacity(num);
             }
 
-            // Writes at _capacity, then wraps it with the modulo. After a grow, SetCapacity has
-            // set _capacity to _size, so the write lands just past the copied entries.
-            this._array[this._capacity] = vssFile;
-            this._capacity = (this._capacity + 1)%this._array.Length;
+            // Writes at _tail, then wraps it with the modulo. After a grow, SetCapacity has
+            // set _tail to _size, so the write lands just past the copied entries.
+            this._array[this._tail] = vssFile;
+            this._tail = (this._tail + 1)%this._array.Length;
             this._size++;
             return false;
         }
 
         public void Clear()
         {
-            // When _capacity is above zero the stored entries sit in slots 0 to _size - 1. When it
+            // When _tail is above zero the stored entries sit in slots 0 to _size - 1. When it
             // is zero, either the list is empty or the array is exactly full, so the whole array
             // is cleared.
-            if (this._capacity > 0)
+            if (this._tail > 0)
             {
                 Array.Clear(this._array, 0, this._size);
             }
             else
             {
                 Array.Clear(this._array, 0, this._array.Length);
-                Array.Clear(this._array, 0, this._capacity);
+                Array.Clear(this._array, 0, this._tail);
             }
-            this._capacity = 0;
+            this._tail = 0;
             this._size = 0;
         }
 
@@ -106,13 +106,11 @@ namespace dbconv
                 throw new InvalidOperationException("Collection is empty.");
             }
 
-            VSSFile vssFile;
             foreach (VSSFile vfile in this._array)
             {
                 if (vfile != null && name == vfile.Name)
                 {
-                    vssFile = vfile;
-                    return vssFile;
+                    return vfile;
                 }
             }
             return null;
@@ -126,18 +124,18 @@ namespace dbconv
             // the first copy moves data.
             if (this._size > 0)
             {
-                if (this._capacity > 0)
+                if (this._tail > 0)
                 {
                     Array.Copy(this._array, 0, vfArray, 0, this._size);
                 }
                 else
                 {
                     Array.Copy(this._array, 0, vfArray, 0, this._array.Length);
-                    Array.Copy(this._array, 0, vfArray, this._array.Length, this._capacity);
+                    Array.Copy(this._array, 0, vfArray, this._array.Length, this._tail);
                 }
             }
             this._array = vfArray;
-            this._capacity = this._size;
+            this._tail = this._size;
         }
 
 
@@ -222,7 +220,7 @@ namespace dbconv
 
         private VSSFile[] _array;
         private int _size;
-        private int _capacity;
+        private int _tail;
         private const int _MinimumGrow = 4;
     }
 }
