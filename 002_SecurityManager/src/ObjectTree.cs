@@ -119,7 +119,7 @@ namespace SecurityManager
 			listView1.LargeImageList = _fileSystemImageList.LargeImageList;
 
 			treeView1.ImageList = _fileSystemImageList.SmallImageList;
-			treeView1.SelectedImageIndex = 1;
+			treeView1.SelectedImageIndex = FileSystemImageList.FolderOpenIconIndex;
 
 			//create the delegate used to call the commands & production node functions
 			CallAddProductionsNode = new AddProductionsNodeDelegate(AddProductionsNode);

@@ -820,8 +820,6 @@ namespace SecurityManager
 				int nLength = sContextPath.Length;
 				sContextID = sContextPath.Substring(nStart+1,nLength-nStart-1);
 
-				string sContextPath2 = sContextID;
-
 				// ALLCONTEXTS rows take precedence over rows for the current context. Only the
 				// Allowed table decides which level wins; Denied rows are then read for the same
 				// object and key.
@@ -829,7 +827,7 @@ namespace SecurityManager
 
 				if(dvAllContexts.Count == 0)
 				{
-					DataView dvCurrentContext = new DataView(_dsAllowed.Tables["Allowed"],"ObjectID='" + sObjectID + "' AND HashedObjectContext='" + sContextPath2 + "'","ObjectID",DataViewRowState.CurrentRows);
+					DataView dvCurrentContext = new DataView(_dsAllowed.Tables["Allowed"],"ObjectID='" + sObjectID + "' AND HashedObjectContext='" + sContextID + "'","ObjectID",DataViewRowState.CurrentRows);
 					if(dvCurrentContext.Count == 0)
 					{
 						// An empty path ends the walk without marking the object as inheriting.
@@ -878,11 +876,10 @@ namespace SecurityManager
 		}
 
 		/// <summary>
-		/// Replaces both lists with the rows for the given object ID (first argument) and context
-		/// key (second). CurrentRows leaves out rows already deleted in the DataSet, so pending
-		/// removals stay hidden.
+		/// Replaces both lists with the rows for the given object ID and context key. CurrentRows
+		/// leaves out rows already deleted in the DataSet, so pending removals stay hidden.
 		/// </summary>
-		private void UpdatePrivilegesArray(string sContextID,string sContextPath)
+		private void UpdatePrivilegesArray(string sObjectID,string sContext)
 		{
 			_alAllowed.Clear();
 			_alDenied.Clear();
@@ -891,14 +888,14 @@ namespace SecurityManager
 			DataView dv;
 			string sPath = string.Empty;
 
-			if(sContextPath != "ALLCONTEXTS")
+			if(sContext != "ALLCONTEXTS")
 			{
-				sPath = sContextPath;
+				sPath = sContext;
 			}
 			else
 				sPath = "ALLCONTEXTS";
 
-			dv = new DataView(_dsAllowed.Tables["Allowed"],"ObjectID='" + sContextID + "' AND HashedObjectContext='" + sPath + "'","ObjectID",row);
+			dv = new DataView(_dsAllowed.Tables["Allowed"],"ObjectID='" + sObjectID + "' AND HashedObjectContext='" + sPath + "'","ObjectID",row);
 
 			foreach(DataRowView rowView in dv)
 			{
@@ -909,7 +906,7 @@ namespace SecurityManager
 				_alAllowed.Add(privilege);
 			}
 
-			dv = new DataView(_dsDenied.Tables["Denied"],"ObjectID='" + sContextID + "' AND HashedObjectContext='" + sPath + "'","ObjectID",row);
+			dv = new DataView(_dsDenied.Tables["Denied"],"ObjectID='" + sObjectID + "' AND HashedObjectContext='" + sPath + "'","ObjectID",row);
 			foreach(DataRowView rowView in dv)
 			{
 				Privilege privilege = new Privilege();
@@ -1541,10 +1538,10 @@ namespace SecurityManager
 				{
 					if(sContextPath.Length>0)
 					{
-						sContextPath = (string)tdTempNode.Tag + ":" + ((short)0).ToString() + "\\" + sContextPath;
+						sContextPath = (string)tdTempNode.Tag + ":0\\" + sContextPath;
 					}
 					else
-						sContextPath = (string)tdTempNode.Tag + ":" + ((short)0).ToString();
+						sContextPath = (string)tdTempNode.Tag + ":0";
 				}
 
 
@@ -1571,21 +1568,21 @@ namespace SecurityManager
 
 			foreach(DataRow row in dsAllowed.Tables["Allowed"].Rows)
 			{
-				string sObjectID = (string)row["UserOrGroupID"];
-				short sPrivilegeLevel = (short)row["PrivilegeLevel"];
+				string sUserOrGroupID = (string)row["UserOrGroupID"];
+				short nPrivilegeLevel = (short)row["PrivilegeLevel"];
 
-				DataView dv = new DataView(dsAllowed2.Tables["Allowed"],"ObjectID='" + sDestObject + "' AND UserOrGroupID='" + sObjectID + "' AND HashedObjectContext='" + sContextPath + "'","ObjectID",DataViewRowState.CurrentRows);
+				DataView dv = new DataView(dsAllowed2.Tables["Allowed"],"ObjectID='" + sDestObject + "' AND UserOrGroupID='" + sUserOrGroupID + "' AND HashedObjectContext='" + sContextPath + "'","ObjectID",DataViewRowState.CurrentRows);
 				dv.AllowEdit = true;
 				if(dv.Count > 0)
 				{
-					dv[0]["PrivilegeLevel"] = sPrivilegeLevel;
+					dv[0]["PrivilegeLevel"] = nPrivilegeLevel;
 				}
 				else
 				{
 					DataRow newrow = dsAllowed2.Tables["Allowed"].NewRow();
 					newrow["ObjectID"] = sDestObject;
-					newrow["UserOrGroupID"] = sObjectID;
-					newrow["PrivilegeLevel"] = sPrivilegeLevel;
+					newrow["UserOrGroupID"] = sUserOrGroupID;
+					newrow["PrivilegeLevel"] = nPrivilegeLevel;
 					newrow["HashedObjectContext"] = sContextPath;
 					dsAllowed2.Tables["Allowed"].Rows.Add(newrow);
 				}
@@ -1593,21 +1590,21 @@ namespace SecurityManager
 
 			foreach(DataRow row in dsDenied.Tables["Denied"].Rows)
 			{
-				string sObjectID = (string)row["UserOrGroupID"];
-				short sPrivilegeLevel = (short)row["PrivilegeLevel"];
+				string sUserOrGroupID = (string)row["UserOrGroupID"];
+				short nPrivilegeLevel = (short)row["PrivilegeLevel"];
 
-				DataView dv = new DataView(dsDenied2.Tables["Denied"],"ObjectID='" + sDestObject + "' AND UserOrGroupID='" + sObjectID  + "' AND HashedObjectContext='" + sContextPath + "'","ObjectID",DataViewRowState.CurrentRows);
+				DataView dv = new DataView(dsDenied2.Tables["Denied"],"ObjectID='" + sDestObject + "' AND UserOrGroupID='" + sUserOrGroupID  + "' AND HashedObjectContext='" + sContextPath + "'","ObjectID",DataViewRowState.CurrentRows);
 				dv.AllowEdit = true;
 				if(dv.Count > 0)
 				{
-					dv[0]["PrivilegeLevel"] = sPrivilegeLevel;
+					dv[0]["PrivilegeLevel"] = nPrivilegeLevel;
 				}
 				else
 				{
 					DataRow newrow = dsDenied2.Tables["Denied"].NewRow();
 					newrow["ObjectID"] = sDestObject;
-					newrow["UserOrGroupID"] = sObjectID;
-					newrow["PrivilegeLevel"] = sPrivilegeLevel;
+					newrow["UserOrGroupID"] = sUserOrGroupID;
+					newrow["PrivilegeLevel"] = nPrivilegeLevel;
 					newrow["HashedObjectContext"] = sContextPath;
 					dsDenied2.Tables["Denied"].Rows.Add(newrow);
 				}
@@ -1694,26 +1691,26 @@ namespace SecurityManager
 				
 			foreach(DataRow row in dsAllowed.Tables["Allowed"].Rows)
 			{
-				string sObjectID = (string)row["UserOrGroupID"];
-				short sPrivilegeLevel = (short)row["PrivilegeLevel"];
+				string sUserOrGroupID = (string)row["UserOrGroupID"];
+				short nPrivilegeLevel = (short)row["PrivilegeLevel"];
 
 				DataRow newrow = dsAllowed2.Tables["Allowed"].NewRow();
 				newrow["ObjectID"] = sSourceObject;
-				newrow["UserOrGroupID"] = sObjectID;
-				newrow["PrivilegeLevel"] = sPrivilegeLevel;
+				newrow["UserOrGroupID"] = sUserOrGroupID;
+				newrow["PrivilegeLevel"] = nPrivilegeLevel;
 				newrow["HashedObjectContext"] = "ALLCONTEXTS";
 				dsAllowed2.Tables["Allowed"].Rows.Add(newrow);
 			}
 
 			foreach(DataRow row in dsDenied.Tables["Denied"].Rows)
 			{
-				string sObjectID = (string)row["UserOrGroupID"];
-				short sPrivilegeLevel = (short)row["PrivilegeLevel"];
+				string sUserOrGroupID = (string)row["UserOrGroupID"];
+				short nPrivilegeLevel = (short)row["PrivilegeLevel"];
 
 				DataRow newrow = dsDenied2.Tables["Denied"].NewRow();
 				newrow["ObjectID"] = sSourceObject;
-				newrow["UserOrGroupID"] = sObjectID;
-				newrow["PrivilegeLevel"] = sPrivilegeLevel;
+				newrow["UserOrGroupID"] = sUserOrGroupID;
+				newrow["PrivilegeLevel"] = nPrivilegeLevel;
 				newrow["HashedObjectContext"] = "ALLCONTEXTS";
 				dsDenied2.Tables["Denied"].Rows.Add(newrow);
 			}
