@@ -89,7 +89,7 @@ namespace CSSvrMgr
 			this.buttonOK.Name = "buttonOK";
 			this.buttonOK.TabIndex = 16;
 			this.buttonOK.Text = "&OK";
-			this.buttonOK.Click += new System.EventHandler(this.button1_Click);
+			this.buttonOK.Click += new System.EventHandler(this.buttonOK_Click);
 			// 
 			// buttonHelp
 			// 
@@ -98,7 +98,7 @@ namespace CSSvrMgr
 			this.buttonHelp.Name = "buttonHelp";
 			this.buttonHelp.TabIndex = 17;
 			this.buttonHelp.Text = "&Help";
-			this.buttonHelp.Click += new System.EventHandler(this.button2_Click);
+			this.buttonHelp.Click += new System.EventHandler(this.buttonHelp_Click);
 			// 
 			// pictureBox1
 			// 
@@ -240,8 +240,8 @@ namespace CSSvrMgr
 					string lsIDtype = "-1";
 					foreach (DataColumn dc in dsLog.Tables[0].Columns)
 					{
-						object ooIndex = LogColumnIndex.ColumnIndexMap[dc.ColumnName];
-						int liIndex = (ooIndex == null) ? -1 : (int)ooIndex;
+						object loIndex = LogColumnIndex.ColumnIndexMap[dc.ColumnName];
+						int liIndex = (loIndex == null) ? -1 : (int)loIndex;
 						switch (liIndex)
 						{
 							case 0: // ObjectType
@@ -312,12 +312,12 @@ namespace CSSvrMgr
 			}
 		}
 
-		private void button2_Click(object sender, System.EventArgs e)
+		private void buttonHelp_Click(object sender, System.EventArgs e)
 		{
 			Help.ShowHelp(this, Application.StartupPath + "\\Languages\\English\\Help\\CSSVHelp.chm", "Logging.htm");
 		}
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void buttonOK_Click(object sender, System.EventArgs e)
 		{
 			this.Close();
 		}
