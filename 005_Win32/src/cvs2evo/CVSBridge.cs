@@ -42,7 +42,7 @@ namespace cvs2evo
 			set { cvsRoot = value; }
 		}
 
-		public string FinshedLocation
+		public string FinishedLocation
 		{
 			get { return finishedLocation; }
 			set { finishedLocation = value; }

@@ -265,7 +265,7 @@ namespace cvs2evo
 			// Fields are copied into the bridge before the worker starts, so the worker reads the
 			// values present at the click.
 			cvsBridge.CVSRoot = cvsRootTextbox.Text;
-			cvsBridge.FinshedLocation = finishedLocationTextbox.Text;
+			cvsBridge.FinishedLocation = finishedLocationTextbox.Text;
 			cvsBridge.CVSCheckoutLocation = checkoutLocationTextbox.Text;
 			// A ManualResetEvent stays signaled until reset, so a stop from an earlier run would
 			// otherwise end the new run at once.
@@ -284,7 +284,7 @@ namespace cvs2evo
 			{
 				Invoke(new MethodInvoker(delegate {
 				outputTextField.Text += "\r\nJob Finished Successfully." ;
-				outputTextField.Text += "\r\nFiles Saved to " + cvsBridge.FinshedLocation;
+				outputTextField.Text += "\r\nFiles Saved to " + cvsBridge.FinishedLocation;
 				outputTextField.Text += "\r\nYou may now exit the application.";
 				}));
 			}
