@@ -149,8 +149,8 @@ namespace ModifyDatabaseNS
 
 		private static void executeNonQueryCommand(string queryString, OdbcConnection connection)
 		{
-			OdbcCommand cmdInsert = new OdbcCommand( queryString, connection );
-			cmdInsert.ExecuteNonQuery();
+			OdbcCommand command = new OdbcCommand( queryString, connection );
+			command.ExecuteNonQuery();
 		}
 
 		private static bool isAccess()
@@ -175,15 +175,15 @@ namespace ModifyDatabaseNS
 			string retVal = null;
 
 			// Null if the key path cannot be opened; null is then returned.
-			RegistryKey key1 = openComplexSubKey(baseKey, regLoc, false);
-			if(key1 != null)
+			RegistryKey key = openComplexSubKey(baseKey, regLoc, false);
+			if(key != null)
 			{
 				try
 				{
 					// A missing value makes GetValue return null and ToString throw, so the
 					// process exits with code 0 and prints nothing.
-					retVal = key1.GetValue(dataName).ToString();
-					key1.Close();
+					retVal = key.GetValue(dataName).ToString();
+					key.Close();
 				}
 				catch(Exception)
 				{
