@@ -189,8 +189,8 @@ namespace TriggerManager2
             pm = new PropertyManagerInterface();
             // A zero result means initialization failed. The constructor then returns without
             // opening the database or starting the load thread.
-            char cDatabaseType = PMInitialize("INIT");
-            if (cDatabaseType == 0)
+            char cRet = PMInitialize("INIT");
+            if (cRet == 0)
             {
                 MessageBox.Show("Could not initialize the property manager server!", "Critical Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
@@ -208,8 +208,8 @@ namespace TriggerManager2
             listView1.LargeImageList = _fileSystemImageList.LargeImageList;
 
 			treeView1.ImageList = _fileSystemImageList.SmallImageList;
-			// Index 1 of the shared small image list is used for every selected tree node.
-			treeView1.SelectedImageIndex = 1;
+			// The open folder icon of the shared small image list is used for every selected tree node.
+			treeView1.SelectedImageIndex = FileSystemImageList.FolderOpenIconIndex;
 
 			CallAddProductionsNode = new AddProductionsNodeDelegate( this.AddProductionsNode );
 			LoadProductions lp = new LoadProductions(this);

@@ -99,7 +99,7 @@ namespace TriggerManager2
 			OdbcDataAdapter da = new OdbcDataAdapter("SELECT StepName FROM PromotionLadders WHERE LadderName=? ORDER BY Step", odbc);
 			// A null ladder is sent as an empty string, so it matches no rows and the result is an
 			// empty array.
-			da.SelectCommand.Parameters.AddWithValue("@LadderName", (object)ladderName ?? "");
+			da.SelectCommand.Parameters.AddWithValue("@LadderName", ladderName ?? "");
 			DataSet ds = new DataSet ();
 			da.Fill(ds, "Steps");
 			string[] steps = new string[ds.Tables["Steps"].Rows.Count];
@@ -116,8 +116,8 @@ namespace TriggerManager2
 			// Parameters must be added in the same order as the placeholders: ladder first, then
 			// step.
 			OdbcDataAdapter da = new OdbcDataAdapter("SELECT StepName FROM PromotionLadders WHERE LadderName=? AND Step=?", odbc);
-			da.SelectCommand.Parameters.AddWithValue("@LadderName", (object)ladder ?? "");
-			da.SelectCommand.Parameters.AddWithValue("@Step", (object)step ?? "");
+			da.SelectCommand.Parameters.AddWithValue("@LadderName", ladder ?? "");
+			da.SelectCommand.Parameters.AddWithValue("@Step", step ?? "");
 			da.Fill(ds, "StepNames");
 			// Throws IndexOutOfRangeException when no row matches.
 			return (string)ds.Tables["StepNames"].Rows[0]["StepName"];
@@ -165,7 +165,7 @@ namespace TriggerManager2
 				// For a specific production, only the ladders recorded in its ProductionState rows
 				// are listed.
 				da = new OdbcDataAdapter("SELECT DISTINCT LadderName FROM ProductionState WHERE ProdID=?", odbc);
-				da.SelectCommand.Parameters.AddWithValue("@ProdID", (object)objectID ?? "");
+				da.SelectCommand.Parameters.AddWithValue("@ProdID", objectID ?? "");
 			}
 			DataSet ds = new DataSet ();
 			da.Fill(ds, "Ladders");
@@ -298,7 +298,7 @@ namespace TriggerManager2
 			"Promote", "Add Object", "Remove Object", "Create Document", "Create Production",
 			"Rename", "Obliterate Document" };
 
-		static private string[] productrenvoRogerDescriptions = new string[] {
+		static private string[] productionTriggerDescriptions = new string[] {
 			"Promotion", "Object Added to Production", "Object Removed from Production", "Document Created",
 			"Production Created", "Object Renamed", "Document Obliterated" };
 
@@ -853,7 +853,7 @@ namespace TriggerManager2
 		/// <returns></returns>
 		static public string[] getProdTriggerDescriptions()
 		{
-			return productrenvoRogerDescriptions;
+			return productionTriggerDescriptions;
 		}
 
 		static public string[] getFileTriggerDescriptions()

@@ -568,7 +568,7 @@ namespace TriggerManager2
 			this.dateTimeInsertButton.Size = new System.Drawing.Size(80, 23);
 			this.dateTimeInsertButton.TabIndex = 14;
 			this.dateTimeInsertButton.Text = "Date/Time";
-			this.dateTimeInsertButton.Click += new System.EventHandler(this.button1_Click);
+			this.dateTimeInsertButton.Click += new System.EventHandler(this.dateTimeInsertButton_Click);
 			// 
 			// userNameInsertButton
 			// 
@@ -1248,16 +1248,16 @@ namespace TriggerManager2
 			if(isEmailPage)
 				trigWiz.NextEnabled = false;
 
-			bool tiop = (object.Equals(eventType, Trigger.ObjectTypes.OBJECTTYPE_PRODUCTION));
+			bool isProduction = (object.Equals(eventType, Trigger.ObjectTypes.OBJECTTYPE_PRODUCTION));
 			// For productions, event index 6 forces apply-to-all on and locks the box; this
 			// depends on the order that getProdTriggerDescriptions returns. Documents never allow
 			// apply-to-all.
-			if(tiop && triggerEventDropdown.SelectedIndex == 6)
+			if(isProduction && triggerEventDropdown.SelectedIndex == 6)
 			{
 				applyToAllCheckbox.Checked = true;
 				applyToAllCheckbox.Enabled = false;
 			}
-			else if(!tiop)
+			else if(!isProduction)
 			{
 				applyToAllCheckbox.Checked = false;
 				applyToAllCheckbox.Enabled = false;
@@ -1311,7 +1311,7 @@ namespace TriggerManager2
 			refreshEmailCommand();
 		}
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void dateTimeInsertButton_Click(object sender, System.EventArgs e)
 		{
 			messageInsert("%DATETIME%");
 			refreshEmailCommand();

@@ -234,12 +234,12 @@ namespace TriggerManager2
         /// </summary>
         private bool InsertTriggerIntoList(string tsEvent, string tsNumberedTrigger)
         {
-            string tsValue, tsTrigger, tsValueType, tsPropertyName;
+            string tsValue, tsXmlPath, tsValueType, tsPropertyName;
             string tsPassAlong="", tsTranslatedValue;
             int tnCount;
             bool tbShowtrigger=true;
 
-            tsTrigger = Trigger.GetEventsXmlFilePath();
+            tsXmlPath = Trigger.GetEventsXmlFilePath();
             
             tnCount=0;
             ListViewItem lviItem = new ListViewItem("",0);
@@ -250,13 +250,13 @@ namespace TriggerManager2
                 tsPropertyName = "Param" + tnCount;
                 tsValue=new string('\0', 256);
                 tsPropertyName = "Events/byCommand/" + tsEvent + "/" + tsNumberedTrigger + "/" + tsPropertyName;
-                pm.GetProperty(tsTrigger, tsPropertyName, ref tsValue, false);
+                pm.GetProperty(tsXmlPath, tsPropertyName, ref tsValue, false);
                 if ( tsValue.Length>0 )
                 {
                     tsPropertyName = "Param" + tnCount + "Type";
                     tsPropertyName = "Events/byCommand/" + tsEvent + "/" + tsNumberedTrigger + "/" + tsPropertyName;
                     tsValueType=new string('\0', 256);
-                    pm.GetProperty(tsTrigger, tsPropertyName, ref tsValueType, false);
+                    pm.GetProperty(tsXmlPath, tsPropertyName, ref tsValueType, false);
                     // tsPassAlong carries a LadderName value to a later StepStage parameter of the
                     // same trigger, so parameter order matters.
                     tsTranslatedValue = TranslateValueToDisplayText(tsValueType, tsValue, ref tsPassAlong);
@@ -281,14 +281,14 @@ namespace TriggerManager2
                 // Now insert the action
             tsValue=new string('\0', 256);
             tsPropertyName="Events/byCommand/" + tsEvent + "/" + tsNumberedTrigger + "/Action/Custom";
-            pm.GetProperty(tsTrigger, tsPropertyName, ref tsValue, false);
+            pm.GetProperty(tsXmlPath, tsPropertyName, ref tsValue, false);
             // Action columns are filled only when Action/Custom has a value. Otherwise the row has
             // no subitems at those positions.
             if ( tsValue.Length>0 )
             {
                 lviItem.SubItems.Add(tsValue);
                 tsPropertyName="Events/byCommand/" + tsEvent + "/" + tsNumberedTrigger + "/Action/CustomCommandLine";
-                pm.GetProperty(tsTrigger, tsPropertyName, ref tsValue, false);
+                pm.GetProperty(tsXmlPath, tsPropertyName, ref tsValue, false);
                 if ( tsValue.Length>0 )
                 {
                     lviItem.SubItems.Add(tsValue);
