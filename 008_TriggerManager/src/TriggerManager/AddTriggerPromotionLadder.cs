@@ -52,10 +52,10 @@ namespace TriggerManager
 		/// <summary>
 		/// Adds the ladder and the 1-based step as Param2 and Param3, as TriggerManager2 writes them.
 		/// </summary>
-		protected override int WriteNewTrigger(string tsPath, string tsTriggerNumber)
+		protected override int WriteNewTrigger(string tsPath, string tsNumberedTrigger)
 		{
-			base.WriteNewTrigger(tsPath, tsTriggerNumber);
-			string sTrigger = "Events/byCommand/" + _sEventType + "/" + tsTriggerNumber + "/";
+			base.WriteNewTrigger(tsPath, tsNumberedTrigger);
+			string sTrigger = "Events/byCommand/" + _sEventType + "/" + tsNumberedTrigger + "/";
 			PMSetProperty(tsPath, sTrigger + "Param2", (string)comboLadders.SelectedItem, false);
 			PMSetProperty(tsPath, sTrigger + "Param2Name", "Ladder Name", false);
 			PMSetProperty(tsPath, sTrigger + "Param2Type", "LadderName", false);

@@ -256,18 +256,17 @@ namespace TriggerManager
 
         /// <summary>
         /// Adds the first parameter's label and type under the same trigger node, unencrypted.
-        /// Despite its name, tsTriggerNumber holds the full name, such as "Trigger3". Always
-        /// returns 0.
+        /// tsNumberedTrigger is the full name, such as "Trigger3". Always returns 0.
         /// </summary>
-        private int WriteNewTrigger(string tsPath, string tsTriggerNumber)
+        private int WriteNewTrigger(string tsPath, string tsNumberedTrigger)
 		{
 			string sPropertyPath  = "Events/byCommand/" + _sEventType + "/"
-				                    + tsTriggerNumber + "/Param1Name";
+				                    + tsNumberedTrigger + "/Param1Name";
 			PMSetProperty(tsPath,
 				sPropertyPath, "File Name", false);
 
 			sPropertyPath     = "Events/byCommand/" + _sEventType + "/"
-				                    + tsTriggerNumber + "/Param1Type";
+				                    + tsNumberedTrigger + "/Param1Type";
 			PMSetProperty(tsPath,
 				sPropertyPath, "DocID", false);
 

@@ -22,19 +22,18 @@ namespace TriggerManager
             //When choosing what columns to display in the dialogue, check what the 
             //selected node is: if it's a document - get permitted events and display columns.
             //Check what event is selected: Get displayed columns.
-            String[] ProductionFileSelect = { "Production", "Ladder", "Step" };
-            String[] ProductionOnly = { "File" };
-            String[] FileOnly = { "File" };
-            String[] Ladder = { "Production" };
-            String[] LadderandStep = { "Production" };
-            String[] ProductionSelect = { "Production" };
-            String[] ProductionStep = { "Production" };
-            String[] Step = { "File" };
-            String[] ProductionLadder = { "Production" };
-            String[] Obliterate = { "Production" };
-            // The order follows _EventNames, not the local names. GetColumns picks by index, so
-            // entry 0 goes with "Promotion" and entry 9 with "Obliterate Document".
-            _Columns = new String[][] { ProductionFileSelect, ProductionOnly, FileOnly, Ladder, LadderandStep, ProductionSelect, ProductionStep, Step, ProductionLadder, Obliterate };
+            String[] PromotionColumns = { "Production", "Ladder", "Step" };
+            String[] CheckInColumns = { "File" };
+            String[] CheckOutColumns = { "File" };
+            String[] AddObjectColumns = { "Production" };
+            String[] RemoveObjectColumns = { "Production" };
+            String[] CreateDocumentColumns = { "Production" };
+            String[] CreateProductionColumns = { "Production" };
+            String[] RenameDocumentColumns = { "File" };
+            String[] RenameProductionColumns = { "Production" };
+            String[] ObliterateDocumentColumns = { "Production" };
+            // The order follows _EventNames, as GetColumns picks by index.
+            _Columns = new String[][] { PromotionColumns, CheckInColumns, CheckOutColumns, AddObjectColumns, RemoveObjectColumns, CreateDocumentColumns, CreateProductionColumns, RenameDocumentColumns, RenameProductionColumns, ObliterateDocumentColumns };
             _EventNames = new String[]{ "Promotion", "Check In", "Check Out", "Add Object", "Remove Object", "Create Document", "Create Production", "Rename Document", "Rename Production", "Obliterate Document"};
             _EventID = new String[] { "PMCMDR", "DOCUMENTCMDR", "ACQUIRELOCKR", "PRODUCTIONCMDR", "PRODUCTIONCMDR", "DOCUMENTCMDR", "PRODUCTIONCMDR", "DOCUMENTCMDR", "PRODUCTIONCMDR", "DOCUMENTCMDR" };
             _ObjectTypes = new AddTrigger.ObjectTypes[] { AddTrigger.ObjectTypes.ObjectType_Production, AddTrigger.ObjectTypes.ObjectType_File, AddTrigger.ObjectTypes.ObjectType_File, AddTrigger.ObjectTypes.ObjectType_Production, AddTrigger.ObjectTypes.ObjectType_Production,

@@ -85,7 +85,7 @@ namespace TriggerManager
 			listView1.LargeImageList = _fileSystemImageList.LargeImageList;
 
 			treeView1.ImageList = _fileSystemImageList.SmallImageList;
-			treeView1.SelectedImageIndex = 1;
+			treeView1.SelectedImageIndex = FileSystemImageList.FolderOpenIconIndex;
 
 			// The loading thread calls this delegate through BeginInvoke, so the queries and the
 			// tree nodes run on the form's thread.
@@ -142,7 +142,7 @@ namespace TriggerManager
 				Application.DoEvents();
 				string sName = (string)dr["Name"];
 				string sID = (string)dr["ProdID"];
-				int sVersion = (int)dr["Version"];
+				int nVersion = (int)dr["Version"];
 
 				TreeNode childNode = new TreeNode(sName);
 				childNode.Tag = sID;
@@ -418,14 +418,14 @@ namespace TriggerManager
 
 			ListViewItem li = listView1.SelectedItems[0]; // For now we only allow 1 selection.
 	
-			AddTrigger EP = new AddTrigger(this, _EventData, AddTrigger.ObjectTypes.ObjectType_File);
+			AddTrigger addTrigger = new AddTrigger(this, _EventData, AddTrigger.ObjectTypes.ObjectType_File);
 
-			EP._sObjectName = li.Text;
-            EP._sObjectID = (string)li.Tag;
+			addTrigger._sObjectName = li.Text;
+            addTrigger._sObjectID = (string)li.Tag;
             
-			EP.Initialize();
-			EP.ShowDialog();
-			EP.Dispose();
+			addTrigger.Initialize();
+			addTrigger.ShowDialog();
+			addTrigger.Dispose();
 		}
 
 		/// <summary>
@@ -440,14 +440,14 @@ namespace TriggerManager
 				return;
 			}
 
-			AddTrigger EP = new AddTrigger(this, _EventData, AddTrigger.ObjectTypes.ObjectType_Production);
+			AddTrigger addTrigger = new AddTrigger(this, _EventData, AddTrigger.ObjectTypes.ObjectType_Production);
 
-			EP._sObjectName = this._SelectedNode.Text;
-            EP._sObjectID = (string)_SelectedNode.Tag;
+			addTrigger._sObjectName = this._SelectedNode.Text;
+            addTrigger._sObjectID = (string)_SelectedNode.Tag;
 			
-			EP.Initialize();
-			EP.ShowDialog();
-			EP.Dispose();
+			addTrigger.Initialize();
+			addTrigger.ShowDialog();
+			addTrigger.Dispose();
 		}
 
 		private void listView1_DoubleClick(object sender, System.EventArgs e)
@@ -567,11 +567,11 @@ namespace TriggerManager
 
 		#region Writing a new trigger
 		/// <summary>
-		/// Writes one trigger under Events/byCommand/&lt;event type&gt;/&lt;trigger number&gt;. For
-		/// GetLastNumberedTrigger to find it, tsTriggerNumber must have the form "Trigger3". The
+		/// Writes one trigger under Events/byCommand/&lt;event type&gt;/&lt;numbered trigger&gt;. For
+		/// GetLastNumberedTrigger to find it, tsNumberedTrigger must have the form "Trigger3". The
 		/// method always returns 0.
 		/// </summary>
-		public int WriteNewTrigger(string tsEventType, string tsEventName, string tsMatchSubtype, bool tbApplyToAll, string tsObjectID, string tsTextAction, string tsTextActionParameters, string tsPath, string tsTriggerNumber)
+		public int WriteNewTrigger(string tsEventType, string tsEventName, string tsMatchSubtype, bool tbApplyToAll, string tsObjectID, string tsTextAction, string tsTextActionParameters, string tsPath, string tsNumberedTrigger)
 		{
 			String sPropertyPath ;
 
@@ -584,39 +584,39 @@ namespace TriggerManager
 			PMSetProperty(tsPath, sPropertyPath, tsMatchSubtype, false);
 
 			// Everything must be enabled
-			sPropertyPath = String.Format("Events/byCommand/{0}/{1}/Enabled", tsEventType, tsTriggerNumber);
+			sPropertyPath = String.Format("Events/byCommand/{0}/{1}/Enabled", tsEventType, tsNumberedTrigger);
 			PMSetProperty(tsPath,sPropertyPath, "1", false);
 
 			// write the match parameters
-			sPropertyPath = String.Format("Events/byCommand/{0}/{1}/MatchParams", tsEventType, tsTriggerNumber);
+			sPropertyPath = String.Format("Events/byCommand/{0}/{1}/MatchParams", tsEventType, tsNumberedTrigger);
 			PMSetProperty(tsPath,sPropertyPath, TempEventData.GetParametersFromName(tsEventName), false);
 		
 			// write the subtype to match
-			sPropertyPath = String.Format("Events/byCommand/{0}/{1}/SubtypeTrigger", tsEventType, tsTriggerNumber);
+			sPropertyPath = String.Format("Events/byCommand/{0}/{1}/SubtypeTrigger", tsEventType, tsNumberedTrigger);
 			PMSetProperty(tsPath,sPropertyPath, TempEventData.GetSubtypesToMatchFromName(tsEventName), false);
 
 			if (tbApplyToAll)
 			{
 				// Apply to all and just say it is so
-				sPropertyPath = String.Format("Events/byCommand/{0}/{1}/Param1", tsEventType, tsTriggerNumber);
+				sPropertyPath = String.Format("Events/byCommand/{0}/{1}/Param1", tsEventType, tsNumberedTrigger);
 				PMSetProperty(tsPath,sPropertyPath, "*", false);
 			}
 			else
 			{
 				// Apply to this object - make sure it has the object ID in it
-				sPropertyPath = String.Format("Events/byCommand/{0}/{1}/Param1", tsEventType, tsTriggerNumber);
+				sPropertyPath = String.Format("Events/byCommand/{0}/{1}/Param1", tsEventType, tsNumberedTrigger);
 				PMSetProperty(tsPath,sPropertyPath, tsObjectID, false);
 			}
 			// write the action script values - they don't know the object ID.
-			sPropertyPath = String.Format("Events/byCommand/{0}/{1}/Action/Type", tsEventType, tsTriggerNumber);
+			sPropertyPath = String.Format("Events/byCommand/{0}/{1}/Action/Type", tsEventType, tsNumberedTrigger);
 			// GetLastNumberedTrigger checks this key, so once it is written this trigger number
 			// counts as taken.
 			PMSetProperty(tsPath,sPropertyPath, "1", false); // vbs
 
-			sPropertyPath = String.Format("Events/byCommand/{0}/{1}/Action/Custom", tsEventType, tsTriggerNumber);
+			sPropertyPath = String.Format("Events/byCommand/{0}/{1}/Action/Custom", tsEventType, tsNumberedTrigger);
 			PMSetProperty(tsPath,sPropertyPath, tsTextAction, false);
 
-			sPropertyPath = String.Format("Events/byCommand/{0}/{1}/Action/CustomCommandLine", tsEventType, tsTriggerNumber);
+			sPropertyPath = String.Format("Events/byCommand/{0}/{1}/Action/CustomCommandLine", tsEventType, tsNumberedTrigger);
 			PMSetProperty(tsPath,sPropertyPath, tsTextActionParameters, false);
 
 			return 0;
