@@ -586,7 +586,7 @@ namespace TriggerManager2
 			this.name2InsertButton.Size = new System.Drawing.Size(88, 23);
 			this.name2InsertButton.TabIndex = 12;
 			this.name2InsertButton.Text = "Context Name";
-			this.name2InsertButton.Click += new System.EventHandler(this.eventInsertButton_Click);
+			this.name2InsertButton.Click += new System.EventHandler(this.name2InsertButton_Click);
 			// 
 			// versionInsertButton
 			// 
@@ -1299,7 +1299,7 @@ namespace TriggerManager2
 			refreshEmailCommand();
 		}
 
-		private void eventInsertButton_Click(object sender, System.EventArgs e)
+		private void name2InsertButton_Click(object sender, System.EventArgs e)
 		{
 			messageInsert("%NAME2%");
 			refreshEmailCommand();
